@@ -1,0 +1,7 @@
+/// <summary>
+/// Views receive messages through OnMessage.
+/// </summary>
+public interface IView
+{
+	void OnMessage (IMessage message);
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+using DG.Tweening;
+using ixteria;
+
+public class Monsterbullet : MonoBehaviour
+{
+	/// <summary>
+	/// 重力加速度
+	/// </summary>
+	public const float g = 10.8f;
+
+	public GameObject target = null; //受击对象
+
+	float verticalSpeed;   //垂直初速度
+	float angleSpeed;	//旋转角速度
+
+	float speed = 1.5f; //飞行速度
+	float angle; //子弹的倾角
+	float time; //时间
+
+
+	Vector3 targetPosition = new Vector3(0,0,0);
+	//记录发射子弹次数
+	public static int s_shootTimes = 0;
+
+	void Start ()
+	{
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	}
+
+	/// <summary>
+	/// Always returns 0; the offset it computes is discarded.
+	/// </summary>
+	float GetAngleOffset(Vector3 a, Vector3 b)
+	{
+		b.x -= a.x;
+		b.y -= a.y;
+		return 0.0f;
+	}
+
+	/// <summary>
+	/// 计算三角形角度
+	/// </summary>
+	float GetAngle(Vector3 a, Vector3 b)
+	{
+		//b向量移动到a的原点，变成从a点指向b
+		b.x -= a.x;
+		b.y -= a.y;
+		float angle = 0.0f;
+		// Same point: returns 0 rather than dividing by zero below.
+		if(b.x == 0 && b.y == 0){
+			return 0.0f;
+		}
+		if(b.x > 0 && b.y > 0){
+			angle = 0;
+		}else if(b.x > 0 && b.y == 0){
+			return 90;
+		}else if(b.x > 0 && b.y < 0){
+			angle = 180;
+		}else if(b.x == 0 && b.y <0){
+			return 180;
+		}else if(b.x < 0 && b.y < 0){
+			angle = -180;
+		}else if(b.x < 0 && b.y == 0){
+			return -90;
+		}else if(b.x < 0 && b.y > 0){
+			angle = 0;
+		}
+		// This overwrites every quadrant value set above, so only Atan of x/y remains and the
+		// result stays within -90 to 90.
+		angle = 0f;
+		// Degrees from the y axis toward x: a vector of (1, 1) gives 45.
+		float returnAngle = Mathf.Atan(b.x/b.y)*57.29578f + angle;
+		return returnAngle;
+
+	}
+
+	
+}
