@@ -1100,7 +1100,6 @@ public class Block : MonoBehaviour
     {
         string animationName = string.Empty;
         // Egg tiles show a stage for health 3, 2 and 1, and any other value falls back to normal.
-        // The chosen name is computed here but no clip is played.
         switch (_health)
         {
             case 3:
@@ -1116,6 +1115,7 @@ public class Block : MonoBehaviour
                 animationName = "normal";
                 break;
         }
+        _animation.Play(animationName);
     }
 
     #endregion

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// Launch progress bar. _type picks the status text: 1 extracting, 2 the caller's message, 3
 /// resource initialising, and anything else a generic loading text.
 /// </summary>
-public class LaunchController : MonoBehaviour {
+public class LaunchController : MonoBehaviour, IView {
 	public Text detail;
 	public Text progMsg;
 	public RectTransform progMax;
@@ -23,6 +23,16 @@ public class LaunchController : MonoBehaviour {
 	private void OnEnable()
 	{
 		progMsg.text = null;
+		AppFacade.Instance.RegisterViewCommand(this, new string[] { "UpdateMessage" });
+	}
+
+	private void OnDisable()
+	{
+		AppFacade.Instance.RemoveViewCommand(this, new string[] { "UpdateMessage" });
+	}
+
+	public void OnMessage(IMessage message) {
+		LogDetail(message.Body as string);
 	}
 
 

@@ -20,16 +20,57 @@ public class Monsterbullet : MonoBehaviour
 
 
 	Vector3 targetPosition = new Vector3(0,0,0);
+	Vector3 moveDirection;
+	float flyTime;
 	//记录发射子弹次数
 	public static int s_shootTimes = 0;
 
+	/// <summary>
+	/// Flies as Monsterbullet2 does: level speed toward the target plus a vertical speed that
+	/// peaks halfway, so the arc comes back down onto the target.
+	/// </summary>
 	void Start ()
 	{
+		targetPosition = target.transform.position;
+		moveDirection = targetPosition - transform.position;
+		flyTime = moveDirection.magnitude/speed;
+		verticalSpeed = g*flyTime/2;
+		angle = Mathf.Atan(verticalSpeed/speed)*Mathf.Rad2Deg;
+		angleSpeed = angle/(flyTime/2);
+		s_shootTimes++;
 	}
 	
 	// Update is called once per frame
 	void Update ()
 	{
+		if (null == target)
+		{
+			Destroy(this.gameObject);
+			return;
+		}
+
+		// A hit within 0.2 units, or when the flight time is up so a long frame cannot skip it.
+		if (Vector3.Distance(transform.position, target.transform.position) < 0.2f || time >= flyTime)
+		{
+			MonsterPVP monsterPVP = target.GetComponent<MonsterPVP>();
+			if (monsterPVP != null)
+			{
+				// The hit effect sits in the board's space, where this bullet flies.
+				monsterPVP.Attacked(transform.localPosition);
+			}
+			else
+			{
+				((RoleController)target.GetComponent("RoleController")).damage();
+			}
+			Destroy(this.gameObject);
+			return;
+		}
+
+		time += Time.deltaTime;
+		float cvs = verticalSpeed - g*time;
+		transform.Translate(moveDirection.normalized * speed * Time.deltaTime, Space.World);
+		transform.Translate(Vector3.up * cvs * Time.deltaTime, Space.World);
+		transform.eulerAngles = new Vector3(0, 0, angle - angleSpeed*time);
 	}
 
 	/// <summary>

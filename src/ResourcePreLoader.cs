@@ -94,6 +94,7 @@ public class ResourcePreLoader {
 		lua = _luaMgr.Lua;
 
 		// Lua tables are 1-based: list item i-1 goes to key i, so the first path is key 1.
+		lua.LuaCreateTable(0,0);
 		LuaTable _pathList = new LuaTable(lua.ToLuaRef(),lua);
 		for (int i = 1; i < pathList.Count + 1; i++)
 		{

@@ -228,6 +228,14 @@ public class TripleGameUI : MonoBehaviour {
 		_cashKingLayer = transform.FindChild("TopRight");
 		_barStamina = transform.FindChild("Stamina/Bar");
 		_barRainbow = transform.FindChild("Stamina/Bar_rainbow");
+		_rainbowEffect = transform.FindChild("Stamina/RainbowEffect");
+		_txtRainbowTime = transform.FindChild("Stamina/RainbowEffect/txtTime").GetComponent<Text>();
+		_rainbowBeginEffectLayer = transform.FindChild("RainbowBegin");
+		_rainbowBeginRainbowEffect = transform.FindChild("RainbowBegin/Rainbow");
+		for (int i = 1; i <= 3; i++) {
+			_rainbowBeginCountdownObj[i] = transform.FindChild("RainbowBegin/Countdown_" + i);
+		}
+		_boxLayer = transform.FindChild("BoxLayer");
 		_txtCountDown = transform.FindChild("Stamina/CountDown").GetComponent<Text>();
 		_txtMonsterCountDown = transform.FindChild("Monster/txtCountDown").GetComponent<Text>();
 		_txtBossName = transform.FindChild("Monster/txtCountDown/txtBoss").GetComponent<Text>();

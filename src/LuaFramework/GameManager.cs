@@ -237,7 +237,7 @@ namespace LuaFramework {
         IEnumerator OnUpgradeResource() {
             MyLogView.AddLog("OnUpgradeResource begin");
             launcher.LogDetail("verify version ...",true);
-            WWW www = new WWW(string.Format("{0}/patch/{1}/version.manifest", "http://patch-server.example/update/version1", GetPlatform()));
+            WWW www = new WWW(string.Format("{0}/patch/{1}/version.manifest", AppConst.PatchServerUrl, GetPlatform()));
             yield return www;
             if (www.error != null) {
                 launcher.LogDetail("Update failed！",true);
@@ -284,7 +284,7 @@ namespace LuaFramework {
         IEnumerator UpdateToVersion(string prevVersion, string currVersion) {
             //download patch file
             string patchFile = string.Format("{0}-{1}.zip", prevVersion, currVersion);
-            string patchUrl = string.Format("{0}/patch/{1}/{2}", "http://patch-server.example/update/version1", GetPlatform(), patchFile);
+            string patchUrl = string.Format("{0}/patch/{1}/{2}", AppConst.PatchServerUrl, GetPlatform(), patchFile);
             launcher.LogDetail("downloading patch file ...",true);
             WWW www = new WWW(patchUrl);
             yield return www;
@@ -443,7 +443,7 @@ namespace LuaFramework {
             LuaManager.InitStart();
             MyLogView.AddLog("LuaManager.InitStart end");
 
-            var man = AppFacade.Instance.GetManager<LuaManager>("");
+            var man = AppFacade.Instance.GetManager<LuaManager>("LuaManager");
             var init = man.CallFunction("loadfile", "init")[0] as LuaFunction;
             init.Call(Util.DataPath, logDirRoot, varDirRoot);
 

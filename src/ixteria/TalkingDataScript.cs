@@ -122,7 +122,7 @@ namespace ixteria
             form.AddField("channel", LuaFramework.AppConst.channel);
             form.AddField("time", string.Empty + ConvertDateTimeInt(System.DateTime.Now));
 
-            WWW postData = new WWW("http://gmserver.example:80/gmsystem/index.php?p=front&c=Link&act=error", form);
+            WWW postData = new WWW(LuaFramework.AppConst.ErrorReportUrl, form);
             // Waits until the request finishes; a null error means the post succeeded.
             yield return postData;
             if (postData.error != null)

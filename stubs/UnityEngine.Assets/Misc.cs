@@ -1,0 +1,58 @@
+// Stand-in for Unity's SystemInfo, AndroidJavaClass/AndroidJavaObject (no Java here: calls are
+// only remembered) and the immediate-mode GUI (GUI.Label, GUIStyle), which draws nothing.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine {
+    public static class SystemInfo {
+        public static string deviceName { get { return Environment.MachineName; } }
+        public static string deviceModel { get { return "Linux PC"; } }
+        public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
+        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+    }
+
+    public class AndroidJavaObject : IDisposable {
+        // Stand-in only: every call made on any Java object, e.g. "moveTaskToBack(True)".
+        public static readonly List<string> calls = new List<string>();
+        public readonly string className;
+
+        public AndroidJavaObject(string className, params object[] args) {
+            this.className = className;
+        }
+
+        static void Record(string method, object[] args) {
+            calls.Add(method + "(" + string.Join(", ", args) + ")");
+        }
+
+        public void Call(string method, params object[] args) { Record(method, args); }
+        public T Call<T>(string method, params object[] args) { Record(method, args); return default; }
+        public void CallStatic(string method, params object[] args) { Record(method, args); }
+        public T CallStatic<T>(string method, params object[] args) { Record(method, args); return default; }
+
+        // A Java object field gives a stand-in object named after the field; other values are default.
+        public T GetStatic<T>(string field) {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(field) : default;
+        }
+
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    public class GUIStyleState {
+        public Color textColor;
+    }
+
+    public class GUIStyle {
+        public GUIStyleState normal = new GUIStyleState();
+        public int fontSize;
+    }
+
+    public static class GUI {
+        public static void Label(Rect position, string text) { }
+        public static void Label(Rect position, string text, GUIStyle style) { }
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for Unity's JsonUtility (handed to System.Text.Json, public fields included), PlayerPrefs
+// (kept in memory), AssetBundle (the stand-in bundle format is a zip file of named assets),
+// AssetBundleManifest and Caching.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine {
+    public static class JsonUtility {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+
+        public static T FromJson<T>(string json) {
+            return JsonSerializer.Deserialize<T>(json, options);
+        }
+    }
+
+    public static class PlayerPrefs {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        static T Get<T>(string key, T fallback) {
+            return values.TryGetValue(key, out object v) && v is T t ? t : fallback;
+        }
+
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
+        public static void SetInt(string key, int value) { values[key] = value; }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
+        public static void SetFloat(string key, float value) { values[key] = value; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
+        public static void SetString(string key, string value) { values[key] = value; }
+        public static bool HasKey(string key) { return values.ContainsKey(key); }
+        public static void DeleteKey(string key) { values.Remove(key); }
+        public static void DeleteAll() { values.Clear(); }
+        public static void Save() { }
+    }
+
+    public class AssetBundle : Object {
+        readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
+
+        // Null when the file is missing or is not a zip.
+        public static AssetBundle LoadFromFile(string path) {
+            if (!File.Exists(path)) return null;
+            try {
+                var bundle = new AssetBundle { name = Path.GetFileNameWithoutExtension(path) };
+                using (ZipArchive zip = ZipFile.OpenRead(path)) {
+                    foreach (ZipArchiveEntry e in zip.Entries) {
+                        if (e.FullName.EndsWith("/")) continue;
+                        using var ms = new MemoryStream();
+                        using (Stream s = e.Open()) s.CopyTo(ms);
+                        bundle.entries[e.FullName] = ms.ToArray();
+                    }
+                }
+                return bundle;
+            } catch (InvalidDataException) {
+                return null;
+            }
+        }
+
+        // An entry's name matches case-insensitively, with or without its extension.
+        string Find(string name) {
+            foreach (string key in entries.Keys) {
+                if (string.Equals(key, name, StringComparison.OrdinalIgnoreCase)) return key;
+            }
+            foreach (string key in entries.Keys) {
+                string bare = Path.Combine(Path.GetDirectoryName(key), Path.GetFileNameWithoutExtension(key));
+                if (string.Equals(bare, name, StringComparison.OrdinalIgnoreCase)) return key;
+            }
+            return null;
+        }
+
+        public bool Contains(string name) { return Find(name) != null; }
+        public string[] GetAllAssetNames() { return entries.Keys.ToArray(); }
+
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(TextAsset)); }
+        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
+
+        public Object LoadAsset(string name, Type type) {
+            string key = Find(name);
+            if (key == null) return null;
+            byte[] data = entries[key];
+            if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest(new TextAsset(data).text);
+            return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(data) { name = Path.GetFileNameWithoutExtension(key) } : null;
+        }
+
+        public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); }
+    }
+
+    // Stand-in format: one bundle a line, "name" or "name: dep1 dep2 ...".
+    public class AssetBundleManifest : Object {
+        readonly Dictionary<string, string[]> deps = new Dictionary<string, string[]>();
+
+        internal AssetBundleManifest(string text) {
+            foreach (string line in text.Split('\n')) {
+                string[] parts = line.Split(':');
+                string bundle = parts[0].Trim();
+                if (bundle.Length == 0) continue;
+                deps[bundle] = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
+            }
+        }
+
+        public string[] GetAllAssetBundles() { return deps.Keys.ToArray(); }
+        public string[] GetAllDependencies(string bundle) {
+            return deps.TryGetValue(bundle, out string[] d) ? d : new string[0];
+        }
+    }
+
+    public static class Caching {
+        public static bool CleanCache() { return true; }
+    }
+}
