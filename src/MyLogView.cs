@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// all in the Text beside it.
 /// </summary>
 public class MyLogView : MonoBehaviour {
-    private static List<string> lines = new List<string>();
+    public static readonly List<string> lines = new List<string>();
 
     private Text text;
     private int shown = -1;

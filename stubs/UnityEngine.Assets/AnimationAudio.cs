@@ -19,15 +19,10 @@ namespace UnityEngine {
             else queued.Add(name);
         }
 
-        public void CrossFade(string name) { Play(name); }
-
         public void Stop() {
             current = null;
             queued.Clear();
         }
-
-        public bool IsPlaying(string name) { return current == name; }
-        public bool isPlaying { get { return current != null; } }
     }
 
     public class Animator : Behaviour {
@@ -52,7 +47,7 @@ namespace UnityEngine {
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop;
         // Stand-in only: every clip this source was asked to play, in order.
         public readonly List<AudioClip> played = new List<AudioClip>();
         public bool isPlaying { get; private set; }

@@ -2,17 +2,14 @@
 // only remembered) and the immediate-mode GUI (GUI.Label, GUIStyle), which draws nothing.
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine {
     public static class SystemInfo {
         public static string deviceName { get { return Environment.MachineName; } }
         public static string deviceModel { get { return "Linux PC"; } }
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
     }
 
-    public class AndroidJavaObject : IDisposable {
+    public class AndroidJavaObject {
         // Stand-in only: every call made on any Java object, e.g. "moveTaskToBack(True)".
         public static readonly List<string> calls = new List<string>();
         public readonly string className;
@@ -25,17 +22,12 @@ namespace UnityEngine {
             calls.Add(method + "(" + string.Join(", ", args) + ")");
         }
 
-        public void Call(string method, params object[] args) { Record(method, args); }
         public T Call<T>(string method, params object[] args) { Record(method, args); return default; }
-        public void CallStatic(string method, params object[] args) { Record(method, args); }
-        public T CallStatic<T>(string method, params object[] args) { Record(method, args); return default; }
 
         // A Java object field gives a stand-in object named after the field; other values are default.
         public T GetStatic<T>(string field) {
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(field) : default;
         }
-
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject {

@@ -25,25 +25,14 @@ namespace UnityEngine {
         public Material(Material source) {
             shader = source.shader;
             props = new Dictionary<string, object>(source.props);
+            color = source.color;
             name = source.name;
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Color color = Color.white;
 
-        T Get<T>(string key, T fallback) {
-            return props.TryGetValue(key, out object v) ? (T)v : fallback;
-        }
-
-        public void SetColor(string name, Color value) { props[name] = value; }
-        public Color GetColor(string name) { return Get(name, Color.white); }
-        public void SetFloat(string name, float value) { props[name] = value; }
-        public float GetFloat(string name) { return Get(name, 0f); }
         public void SetTexture(string name, Texture value) { props[name] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetMatrix(string name, Matrix4x4 value) { props[name] = value; }
-        public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
-        public bool HasProperty(string name) { return props.ContainsKey(name); }
     }
 
     public class Renderer : Component {
@@ -72,7 +61,6 @@ namespace UnityEngine {
     public class SpriteRenderer : Renderer {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Camera : Behaviour {
@@ -86,45 +74,29 @@ namespace UnityEngine {
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        float aspectSet;
-        Matrix4x4? projectionSet, viewSet;
 
         // The first enabled, active camera tagged MainCamera.
         public static Camera main {
             get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); }
         }
 
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
-
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
-        public float aspect {
-            get { return aspectSet > 0 ? aspectSet : (float)pixelWidth / pixelHeight; }
-            set { aspectSet = value; }
-        }
-        public void ResetAspect() { aspectSet = 0; }
+        public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
         public Matrix4x4 projectionMatrix {
             get {
-                if (projectionSet.HasValue) return projectionSet.Value;
                 if (!orthographic) return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
                 float w = orthographicSize * aspect;
                 return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
             }
-            set { projectionSet = value; }
         }
-        public void ResetProjectionMatrix() { projectionSet = null; }
 
         // View space looks down -z, so the camera's forward axis is flipped.
         public Matrix4x4 worldToCameraMatrix {
-            get {
-                if (viewSet.HasValue) return viewSet.Value;
-                return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-            }
-            set { viewSet = value; }
+            get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
         }
-        public void ResetWorldToCameraMatrix() { viewSet = null; }
 
         public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
@@ -151,10 +123,6 @@ namespace UnityEngine {
 
         public Vector3 ScreenToWorldPoint(Vector3 p) {
             return ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z));
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 p) {
-            return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
         }
 
         public void Render() { }

@@ -18,25 +18,13 @@ namespace UnityEngine {
     }
 
     public static class PlayerPrefs {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-        static T Get<T>(string key, T fallback) {
-            return values.TryGetValue(key, out object v) && v is T t ? t : fallback;
-        }
+        static readonly Dictionary<string, int> values = new Dictionary<string, int>();
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
+        public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out int v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static void SetFloat(string key, float value) { values[key] = value; }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-        public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
+        // Tests reset the store with it.
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     public class AssetBundle : Object {
@@ -83,31 +71,15 @@ namespace UnityEngine {
             string key = Find(name);
             if (key == null) return null;
             byte[] data = entries[key];
-            if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest(new TextAsset(data).text);
+            if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest();
             return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(data) { name = Path.GetFileNameWithoutExtension(key) } : null;
         }
 
         public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); }
     }
 
-    // Stand-in format: one bundle a line, "name" or "name: dep1 dep2 ...".
-    public class AssetBundleManifest : Object {
-        readonly Dictionary<string, string[]> deps = new Dictionary<string, string[]>();
-
-        internal AssetBundleManifest(string text) {
-            foreach (string line in text.Split('\n')) {
-                string[] parts = line.Split(':');
-                string bundle = parts[0].Trim();
-                if (bundle.Length == 0) continue;
-                deps[bundle] = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
-            }
-        }
-
-        public string[] GetAllAssetBundles() { return deps.Keys.ToArray(); }
-        public string[] GetAllDependencies(string bundle) {
-            return deps.TryGetValue(bundle, out string[] d) ? d : new string[0];
-        }
-    }
+    // Nothing reads the dependency lists here: the manifest is just found in its bundle.
+    public class AssetBundleManifest : Object { }
 
     public static class Caching {
         public static bool CleanCache() { return true; }

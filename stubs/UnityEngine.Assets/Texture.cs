@@ -10,12 +10,7 @@ using StbImageWriteSharp;
 namespace UnityEngine {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-
     public class Texture : Object {
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
         public int width { get; protected set; }
         public int height { get; protected set; }
     }
@@ -39,14 +34,7 @@ namespace UnityEngine {
             data = new byte[w * h * 4];
         }
 
-        public Color GetPixel(int x, int y) {
-            x = Math.Clamp(x, 0, width - 1);
-            y = Math.Clamp(y, 0, height - 1);
-            int i = (y * width + x) * 4;
-            return new Color(data[i] / 255f, data[i + 1] / 255f, data[i + 2] / 255f, data[i + 3] / 255f);
-        }
-
-        public void SetPixel(int x, int y, Color c) {
+        void SetPixel(int x, int y, Color c) {
             if (x < 0 || y < 0 || x >= width || y >= height) return;
             int i = (y * width + x) * 4;
             data[i] = ToByte(c.r);
@@ -57,14 +45,6 @@ namespace UnityEngine {
 
         static byte ToByte(float v) {
             return (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
-        }
-
-        public Color[] GetPixels() {
-            var result = new Color[width * height];
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                    result[y * width + x] = GetPixel(x, y);
-            return result;
         }
 
         public void SetPixels(Color[] colors) {
@@ -123,18 +103,14 @@ namespace UnityEngine {
             this.format = format;
         }
 
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public class Sprite : Object {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         // In pixels from the rect's bottom-left corner, as Unity gives it.
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Vector4 border { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
             return Create(texture, rect, pivot, 100f);

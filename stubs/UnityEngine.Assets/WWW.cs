@@ -18,7 +18,7 @@ namespace UnityEngine {
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable {
+    public class WWW : CustomYieldInstruction {
         static readonly HttpClient client = new HttpClient();
         readonly Task task;
         byte[] data = new byte[0];
@@ -57,7 +57,6 @@ namespace UnityEngine {
 
         public bool isDone { get { return task.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return isDone ? fail : null; } }
         public byte[] bytes { get { return isDone ? data : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
@@ -72,7 +71,5 @@ namespace UnityEngine {
                 return tex;
             }
         }
-
-        public void Dispose() { }
     }
 }

@@ -23,13 +23,7 @@ namespace UnityEngine.EventSystems {
     }
 
     public class PointerEventData : BaseEventData {
-        public enum InputButton { Left, Right, Middle }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public int pointerId;
-        public Vector2 position, pressPosition, delta;
-        public InputButton button;
     }
 
     public interface IEventSystemHandler { }

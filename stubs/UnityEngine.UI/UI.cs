@@ -8,7 +8,6 @@ namespace UnityEngine.UI {
     public class Graphic : UIBehaviour {
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
-        public bool raycastTarget = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 
@@ -27,22 +26,14 @@ namespace UnityEngine.UI {
 
         public virtual void SetNativeSize() { }
         public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
     }
 
-    public class MaskableGraphic : Graphic {
-        public bool maskable = true;
-    }
+    public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Sprite m_OverrideSprite;
         [SerializeField] float m_FillAmount = 1f;
-        public Type type;
-        public bool preserveAspect;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Sprite overrideSprite { get { return m_OverrideSprite ?? m_Sprite; } set { m_OverrideSprite = value; } }
@@ -59,7 +50,6 @@ namespace UnityEngine.UI {
 
     public class RawImage : MaskableGraphic {
         public Texture texture;
-        public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 
         public override Texture mainTexture { get { return texture; } }
 
@@ -78,7 +68,6 @@ namespace UnityEngine.UI {
     public class Selectable : UIBehaviour {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
-        public bool interactable = true;
         public Transition transition = Transition.ColorTint;
     }
 
@@ -131,9 +120,7 @@ namespace UnityEngine.UI {
     }
 
     public class LayoutElement : UIBehaviour {
-        public bool ignoreLayout;
-        public float minWidth = -1f, minHeight = -1f;
+        public float minHeight = -1f;
         public float preferredWidth = -1f, preferredHeight = -1f;
-        public float flexibleWidth = -1f, flexibleHeight = -1f;
     }
 }

@@ -62,7 +62,7 @@ namespace LuaInterface {
             }
             LuaState s = LuaState.Get(l.Handle);
             l.RawGetInteger(LuaRegistry.Index, s.markRef);
-            l.PushString(msg ?? e.Message);
+            s.Push(l, msg ?? e.Message);
             return 2;
         }
 
@@ -73,7 +73,7 @@ namespace LuaInterface {
 
         static int Cache(Lua l, LuaState s, object o, int classIdx, string key) {
             s.Push(l, o);
-            l.PushString(key);
+            s.Push(l, key);
             l.PushCopy(-2);
             l.RawSet(classIdx);
             return 1;
@@ -93,7 +93,7 @@ namespace LuaInterface {
             Type nested = t.GetNestedType(k);
             if (nested != null) {
                 s.PushClass(l, nested);
-                l.PushString(k);
+                s.Push(l, k);
                 l.PushCopy(-2);
                 l.RawSet(3);
                 return 1;
@@ -301,7 +301,7 @@ namespace LuaInterface {
             else {
                 return Push(l, s, null);
             }
-            l.PushString(k);
+            s.Push(l, k);
             l.PushCopy(-2);
             l.RawSet(3);
             return 1;

@@ -96,7 +96,6 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
 ";
 
         class Cls {
-            public Type type;
             public int C, M, get, set;
             public bool registered;
         }
@@ -114,10 +113,9 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
         internal int markRef, wrapRef, mkclassRef, mknsRef, msghRef, tgetRef, tsetRef, udRef;
         Cls current;
 
-        public IntPtr L { get { return lua.Handle; } }
-
         public LuaState() {
             lua = new Lua(true);
+            lua.Encoding = Encoding.UTF8;
             states[lua.Handle] = this;
             Bridge.Open(this);
         }
@@ -159,18 +157,6 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
                 throw new LuaException(msg);
             }
             return PCall(top, 0);
-        }
-
-        public object[] DoFile(string fileName) {
-            LuaFunction f = GetFunction("loadfile").Call(fileName)[0] as LuaFunction;
-            if (f == null) {
-                throw new LuaException("cannot open " + fileName);
-            }
-            return f.Call();
-        }
-
-        public object[] Require(string fileName) {
-            return GetFunction("require").Call(fileName);
         }
 
         // Runs the function sitting above the message handler at top+1 with nargs arguments.
@@ -215,20 +201,6 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
             return f;
         }
 
-        public LuaTable GetTable(string name, bool beLogMiss = true) {
-            return GetPath(name) as LuaTable;
-        }
-
-        public object this[string name] {
-            get { return GetPath(name); }
-            set {
-                lua.PushGlobalTable();
-                LuaTable g = new LuaTable(lua.Ref(LuaRegistry.Index), this);
-                g[name] = value;
-                g.Dispose();
-            }
-        }
-
         public void LuaCreateTable(int narr = 0, int nrec = 0) {
             lua.CreateTable(narr, nrec);
         }
@@ -236,10 +208,6 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
         // Pops the value on top of the stack into the registry.
         public int ToLuaRef() {
             return lua.Ref(LuaRegistry.Index);
-        }
-
-        public void Collect() {
-            lua.GarbageCollector(LuaGC.Collect, 0);
         }
 
         public void BeginClass(Type t, Type baseType, string name = null) {
@@ -322,7 +290,7 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
                     b = null;
                 }
             }
-            c = new Cls { type = t };
+            c = new Cls();
             classes[t] = c;
             int top = l.GetTop();
             l.RawGetInteger(LuaRegistry.Index, mkclassRef);

@@ -105,7 +105,5 @@ namespace LuaInterface {
 
     // Debug record handed to a LuaHook; nothing reads its fields here.
     public struct Lua_Debug {
-        public int eventcode;
-        public int currentline;
     }
 }

@@ -1,0 +1,43 @@
+// The start example: does what the Unity player does with the game (load the first scene, run its frames,
+// send a pause and a resume) and prints what the launch screen shows and the game's log.
+// Usage: dotnet run --project host -- [patch-server address, e.g. http://127.0.0.1:8000] [seconds]
+using System;
+using System.Diagnostics;
+using System.Threading;
+using LuaFramework;
+using LuaInterface;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+static class Program {
+    static void Main(string[] args) {
+        if (args.Length > 0) AppConst.PatchServerUrl = args[0];
+        double limit = args.Length > 1 ? double.Parse(args[1]) : 20;
+
+        SceneManager.LoadScene("logo");
+        var clock = Stopwatch.StartNew();
+        while (!LuaStarted() && clock.Elapsed.TotalSeconds < limit) {
+            Engine.Step(1 / 60f);
+            Thread.Sleep(5);
+        }
+        Engine.SendApplicationPause(true);
+        Engine.SendApplicationPause(false);
+        for (int i = 0; i < 60; i++) Engine.Step(1 / 60f);
+
+        GameObject msg = GameObject.Find("Canvas/FlatUI/launch/progress/msg");
+        Console.WriteLine("launch screen: " + (msg != null ? msg.GetComponent<Text>().text : "(gone)"));
+        Console.WriteLine("Lua layer started: " + LuaStarted());
+        Console.WriteLine("log:");
+        foreach (string line in MyLogView.lines) Console.WriteLine("  " + line);
+    }
+
+    // True once init.lua ran and GameManager called ui.notice.Init.
+    static bool LuaStarted() {
+        LuaManager lua = AppFacade.Instance.GetManager<LuaManager>("LuaManager");
+        if (lua == null || lua.Lua == null) return false;
+        object[] notice = lua.Lua.DoString("return package.loaded['ui.notice']");
+        LuaTable t = notice != null && notice.Length > 0 ? notice[0] as LuaTable : null;
+        return t != null && true.Equals(t["initialized"]);
+    }
+}
