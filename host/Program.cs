@@ -3,6 +3,7 @@
 // Usage: dotnet run --project host -- [patch-server address, e.g. http://127.0.0.1:8000] [seconds]
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using LuaFramework;
 using LuaInterface;
@@ -14,6 +15,8 @@ static class Program {
     static void Main(string[] args) {
         if (args.Length > 0) AppConst.PatchServerUrl = args[0];
         double limit = args.Length > 1 ? double.Parse(args[1]) : 20;
+        // A first start: a data folder of its own, so the package is unpacked from StreamingAssets.zip.
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
 
         SceneManager.LoadScene("logo");
         var clock = Stopwatch.StartNew();
