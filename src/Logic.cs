@@ -317,8 +317,6 @@ public class Logic : MonoBehaviour
         _chestOpen = true;
         _chests[0].model.SetActive(true);
         getUI().ShowBox(true);
-        LuaTable initLua = LuaMgr.CallFunction("require", "triple.init")[0] as LuaTable;
-        (initLua["OpenChest"] as LuaFunction).Call((int)_chests[0].type);
     }
 
     public void removeChest()

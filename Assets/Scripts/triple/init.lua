@@ -1,5 +1,5 @@
 -- triple.init: the triple game's tutorial steps and monsters.
-local M = { bornRequests = 0, openedChests = {} }
+local M = { bornRequests = 0 }
 
 -- Tutorial steps. board: block types row by row (y = 1..7, x = 1..7); cells are coded x*10+y;
 -- blocks: types of the new blocks that drop in; type: NewbieType (1 one step, 2 open box,
@@ -39,13 +39,6 @@ end
 
 function M.GetMonsterConfig(isBoss)
     return isBoss and monsters.boss or monsters.normal
-end
-
--- Logic opens a chest (its BoxType); the chest's event is only recorded, then ended at once,
--- which lets Logic open the next one.
-function M.OpenChest(boxType)
-    M.openedChests[#M.openedChests + 1] = boxType
-    ixteria.TripleGameChestManager.chestEventOver(true)
 end
 
 -- A boss ran out of time: the server would send the next one; the request is counted.
