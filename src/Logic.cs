@@ -74,6 +74,12 @@ public class Logic : MonoBehaviour
     private Camera _uiCamera = null;
     private Stamina _stamina = null;
     private LuaManager _luaMgr = null;
+    // Block prefabs under prefabs/triple_game by block type
+    static readonly Dictionary<int, string> blockModels = new Dictionary<int, string>
+    {
+        { 1, "BlockBlue" }, { 2, "BlockGreen" }, { 3, "BlockLightBlue" }, { 4, "BlockPurple" }, { 5, "BlockRed" },
+        { 6, "BlockYellow" }, { 20, "BlockBoom" }, { 30, "BlockCross" }, { 40, "BlockCross" }, { 82, "BlockRainbow" },
+    };
 
     public static Logic Instance
     {
@@ -152,7 +158,7 @@ public class Logic : MonoBehaviour
             {
                 continue;
             }
-            GameObject go = Instantiate(Resources.Load("prefabs/triple_game/Block" + board[i])) as GameObject;
+            GameObject go = Instantiate(Resources.Load("prefabs/triple_game/" + blockModels[board[i]])) as GameObject;
             go.transform.SetParent(transform);
             Block block = go.GetComponent<Block>();
             block.blockID = (i % ColumnMax + 1) * 10 + i / ColumnMax + 1;

@@ -31,6 +31,12 @@ public class Monsterbullet : MonoBehaviour
 	/// </summary>
 	void Start ()
 	{
+		// zidan-g also flies as a stage-mode EliminateBullet, with no target here: then it stays put.
+		if (null == target)
+		{
+			enabled = false;
+			return;
+		}
 		targetPosition = target.transform.position;
 		moveDirection = targetPosition - transform.position;
 		flyTime = moveDirection.magnitude/speed;

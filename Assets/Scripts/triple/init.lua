@@ -24,6 +24,9 @@ local newbie = {
         guide_list = { 32, 31 },
         score = 30,
     },
+    -- The hand shows the way along guide_list.
+    { id = 2, type = 3, board = {}, blocks = {}, start = 41, stop = 42, mask_list = {},
+      guide_list = { 41, 42, 52 }, score = 0 },
 }
 
 local monsters = {
