@@ -20,7 +20,7 @@ using UnityEngine;
 
 static class Play {
     public static readonly string Root = FindRoot();
-    static readonly string version = Application.version;
+    static readonly string version = Application.version, errorReportUrl = AppConst.ErrorReportUrl;
 
     static string FindRoot() {
         string dir = AppContext.BaseDirectory;
@@ -50,6 +50,7 @@ static class Play {
         Application.platform = RuntimePlatform.LinuxPlayer;
         Application.version = version;
         AppConst.PatchServerUrl = "http://127.0.0.1:9";
+        AppConst.ErrorReportUrl = errorReportUrl;
     }
 
     static FieldInfo Field(Type type, string name) =>
