@@ -30,7 +30,11 @@ static class Program {
 
         GameObject msg = GameObject.Find("Canvas/FlatUI/launch/progress/msg");
         Console.WriteLine("launch screen: " + (msg != null ? msg.GetComponent<Text>().text : "(gone)"));
-        Console.WriteLine("Lua layer started: " + LuaStarted());
+        Console.WriteLine("ui.notice.Init called: " + LuaStarted());
+        if (LuaStarted()) {
+            LuaState lua = AppFacade.Instance.GetManager<LuaManager>("LuaManager").Lua;
+            Console.WriteLine("init.lua ran with the data folder " + lua.DoString("return app.dataPath")[0]);
+        }
         Console.WriteLine("log:");
         foreach (string line in MyLogView.lines) Console.WriteLine("  " + line);
     }
