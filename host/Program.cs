@@ -43,8 +43,6 @@ static class Program {
     static bool LuaStarted() {
         LuaManager lua = AppFacade.Instance.GetManager<LuaManager>("LuaManager");
         if (lua == null || lua.Lua == null) return false;
-        object[] notice = lua.Lua.DoString("return package.loaded['ui.notice']");
-        LuaTable t = notice != null && notice.Length > 0 ? notice[0] as LuaTable : null;
-        return t != null && true.Equals(t["initialized"]);
+        return true.Equals(lua.Lua.DoString("local notice = package.loaded['ui.notice'] return notice and notice.initialized")[0]);
     }
 }

@@ -2,61 +2,30 @@ using UnityEngine;
 using LuaFramework;
 
 /// <summary>
-/// Gives behaviours the facade and the managers, fetched from the facade on first use.
+/// Gives behaviours the facade and the managers, looked up in the facade.
 /// </summary>
 public class Base : MonoBehaviour {
-    private LuaManager m_LuaMgr;
-    private ResourceManager m_ResMgr;
-    private NetworkManager m_NetMgr;
-    private SoundManager m_SoundMgr;
-    private ThreadManager m_ThreadMgr;
-
     protected AppFacade facade {
         get { return AppFacade.Instance; }
     }
 
     protected LuaManager LuaManager {
-        get {
-            if (m_LuaMgr == null) {
-                m_LuaMgr = facade.GetManager<LuaManager>("LuaManager");
-            }
-            return m_LuaMgr;
-        }
+        get { return facade.GetManager<LuaManager>("LuaManager"); }
     }
 
     protected ResourceManager ResManager {
-        get {
-            if (m_ResMgr == null) {
-                m_ResMgr = facade.GetManager<ResourceManager>("ResourceManager");
-            }
-            return m_ResMgr;
-        }
+        get { return facade.GetManager<ResourceManager>("ResourceManager"); }
     }
 
     protected NetworkManager NetManager {
-        get {
-            if (m_NetMgr == null) {
-                m_NetMgr = facade.GetManager<NetworkManager>("NetworkManager");
-            }
-            return m_NetMgr;
-        }
+        get { return facade.GetManager<NetworkManager>("NetworkManager"); }
     }
 
     protected SoundManager SoundManager {
-        get {
-            if (m_SoundMgr == null) {
-                m_SoundMgr = facade.GetManager<SoundManager>("SoundManager");
-            }
-            return m_SoundMgr;
-        }
+        get { return facade.GetManager<SoundManager>("SoundManager"); }
     }
 
     protected ThreadManager ThreadManager {
-        get {
-            if (m_ThreadMgr == null) {
-                m_ThreadMgr = facade.GetManager<ThreadManager>("ThreadManager");
-            }
-            return m_ThreadMgr;
-        }
+        get { return facade.GetManager<ThreadManager>("ThreadManager"); }
     }
 }

@@ -11,7 +11,7 @@ using ixteria;
 /// (x 1..ColumnMax, y 1..RowMax) and a block id is x*10+y. It also keeps the monster, the PVP
 /// monster, the queue of chests and the score, and starts the tutorial.
 /// </summary>
-public class Logic : MonoBehaviour
+public class Logic : Base
 {
     public class MonsterConfig
     {
@@ -73,7 +73,6 @@ public class Logic : MonoBehaviour
     private Camera _gameCamera = null;
     private Camera _uiCamera = null;
     private Stamina _stamina = null;
-    private LuaManager _luaMgr = null;
     // Block prefabs under prefabs/triple_game by block type
     static readonly Dictionary<int, string> blockModels = new Dictionary<int, string>
     {
@@ -94,18 +93,6 @@ public class Logic : MonoBehaviour
     public void SetForbiddenInput(bool forbidden)
     {
         _forbiddenInput = forbidden;
-    }
-
-    private LuaManager LuaMgr
-    {
-        get
-        {
-            if (_luaMgr == null)
-            {
-                _luaMgr = AppFacade.Instance.GetManager<LuaManager>("LuaManager");
-            }
-            return _luaMgr;
-        }
     }
 
     // Linear, so a cell difference maps to a position difference.
@@ -265,7 +252,7 @@ public class Logic : MonoBehaviour
         if (_stamina == null)
         {
             _stamina = new Stamina();
-            LuaTable config = LuaMgr.CallFunction("require", "tmpl.etc")[0] as LuaTable;
+            LuaTable config = LuaManager.CallFunction("require", "tmpl.etc")[0] as LuaTable;
             LuaTable rates = config["stamina_rate"] as LuaTable;
             for (int i = 1; rates != null && i <= rates.Length; ++i)
             {
@@ -279,7 +266,7 @@ public class Logic : MonoBehaviour
 
     private int GetPlayerStamina()
     {
-        LuaTable registry = LuaMgr.CallFunction("require", "wrap.registry")[0] as LuaTable;
+        LuaTable registry = LuaManager.CallFunction("require", "wrap.registry")[0] as LuaTable;
         LuaTable player = registry["player"] as LuaTable;
         return Convert.ToInt32(player["stamina"]);
     }
@@ -356,7 +343,7 @@ public class Logic : MonoBehaviour
 
     public void CreateMonster(bool isBoss)
     {
-        LuaTable initLua = LuaMgr.CallFunction("require", "triple.init")[0] as LuaTable;
+        LuaTable initLua = LuaManager.CallFunction("require", "triple.init")[0] as LuaTable;
         LuaTable value = (initLua["GetMonsterConfig"] as LuaFunction).Call(isBoss)[0] as LuaTable;
         if (value == null)
         {
@@ -393,7 +380,7 @@ public class Logic : MonoBehaviour
 
     public void RequestBornMonster()
     {
-        LuaTable initLua = LuaMgr.CallFunction("require", "triple.init")[0] as LuaTable;
+        LuaTable initLua = LuaManager.CallFunction("require", "triple.init")[0] as LuaTable;
         (initLua["RequestBornMonster"] as LuaFunction).Call();
     }
 

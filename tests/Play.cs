@@ -91,9 +91,12 @@ static class Play {
     public static bool Logged(string line) => MyLogView.lines.Contains(line);
 
     /// <summary>
-    /// Serves the files (path → bytes) on 127.0.0.1 until the test process ends; returns the base address.
+    /// Serves the files (path → bytes), with the patch server's version.manifest unless given, on 127.0.0.1
+    /// until the test process ends; returns the base address.
     /// </summary>
-    public static string Serve(Dictionary<string, byte[]> files) {
+    public static string Serve(Dictionary<string, byte[]> files = null, string manifest = "1.0.0\n") {
+        files = files ?? new Dictionary<string, byte[]>();
+        files.TryAdd("/patch/unknown/version.manifest", System.Text.Encoding.UTF8.GetBytes(manifest));
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;

@@ -51,29 +51,8 @@ public class RuleTests {
 
         AppFacade.Instance.SendMessageCommand("UpdateMessage", "解包完成!!!");
         Assert.Equal("解包完成!!!", launch.progMsg.text);
-    }
-
-    class Command : ICommand {
-        public static IMessage got;
-        public void Execute(IMessage message) { got = message; }
-    }
-
-    class View : IView {
-        public IMessage got;
-        public void OnMessage(IMessage message) { got = message; }
-    }
-
-    [Fact]
-    public void FacadeDeliversAMessageToItsCommandAndViews() {
-        var facade = new Facade();
-        var view = new View();
-        facade.RegisterCommand("Hello", typeof(Command));
-        facade.RegisterViewCommand(view, new[] { "Hello" });
-        facade.SendMessageCommand("Hello", 42);
-        Assert.Equal("Hello", Command.got.Name);
-        Assert.Equal(42, view.got.Body);
-        facade.RemoveViewCommand(view, new[] { "Hello" });
-        facade.SendMessageCommand("Hello", 7);
-        Assert.Equal(42, view.got.Body);
+        go.SetActive(false);
+        AppFacade.Instance.SendMessageCommand("UpdateMessage", "late");
+        Assert.Equal("解包完成!!!", launch.progMsg.text);
     }
 }

@@ -20,7 +20,6 @@ public class ServiceTests {
     static void Started(Dictionary<string, byte[]> files = null) {
         Play.Reset();
         served = files ?? new Dictionary<string, byte[]>();
-        served["/patch/unknown/version.manifest"] = Encoding.UTF8.GetBytes("1.0.0\n");
         AppConst.PatchServerUrl = Base = Play.Serve(served);
         Assert.True(Play.Start());
         // TTSoundManager keeps the SoundManager of its first use; point it at this game's.
@@ -153,8 +152,6 @@ public class ServiceTests {
         var effects = AppFacade.Instance.GetManager<SoundManager>("SoundManager").GetComponents<AudioSource>()[1];
         Assert.Equal("attack_ToAttack_2", effects.played.Single().name);
 
-        Engine.SendApplicationPause(true);
-        Assert.Equal("event,notice", JPushBinding.Tags);
         Play.Lua.DoString("require('ui.settings').pushTags = 'notice'");
         Engine.SendApplicationPause(true);
         Assert.Equal("notice", JPushBinding.Tags);

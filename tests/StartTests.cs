@@ -14,12 +14,6 @@ using Xunit;
 public class StartTests {
     static string Msg => GameObject.Find("Canvas/FlatUI/launch/progress/msg").GetComponent<Text>().text;
 
-    static string Served(string manifest, Dictionary<string, byte[]> files = null) {
-        files = files ?? new Dictionary<string, byte[]>();
-        files["/patch/unknown/version.manifest"] = Encoding.UTF8.GetBytes(manifest);
-        return Play.Serve(files);
-    }
-
     [Fact]
     public void LogoSceneLoadsMain() {
         Play.Reset();
@@ -51,14 +45,14 @@ public class StartTests {
     [Fact]
     public void SecondStartSkipsUnpackingUntilTheAppVersionChanges() {
         Play.Reset();
-        AppConst.PatchServerUrl = Served("1.0.0\n");
+        AppConst.PatchServerUrl = Play.Serve();
         Assert.True(Play.Start());
         Assert.True(Play.Logged("copy zip end"));
 
         string data = Application.persistentDataPath;
         Play.Reset();
         Application.persistentDataPath = data;
-        AppConst.PatchServerUrl = Served("1.0.0\n");
+        AppConst.PatchServerUrl = Play.Serve();
         Assert.True(Play.Start());
         Assert.False(Play.Logged("copy zip end"));
         Assert.True(Play.Logged("热更新检测并且更新完成 currVersion1.0.0"));
@@ -85,7 +79,7 @@ public class StartTests {
     [Fact]
     public void HotUpdateAddsDeletesAndPatchesFiles() {
         Play.Reset();
-        AppConst.PatchServerUrl = Served("1.0.0\n");
+        AppConst.PatchServerUrl = Play.Serve();
         Assert.True(Play.Start());
         string data = Util.DataPath;
         File.WriteAllText(data + "old.txt", "gone soon");
@@ -100,7 +94,7 @@ public class StartTests {
         }
         Play.Reset();
         Application.persistentDataPath = Path.GetDirectoryName(data.TrimEnd('/'));
-        AppConst.PatchServerUrl = Served("1.0.0\n1.0.1", new Dictionary<string, byte[]> { ["/patch/unknown/1.0.0-1.0.1.zip"] = zip.ToArray() });
+        AppConst.PatchServerUrl = Play.Serve(new Dictionary<string, byte[]> { ["/patch/unknown/1.0.0-1.0.1.zip"] = zip.ToArray() }, "1.0.0\n1.0.1");
         Assert.True(Play.Start());
         Assert.True(Play.Logged("热更新检测并且更新完成 currVersion1.0.1"));
         Assert.Equal("fresh", File.ReadAllText(data + "sub/new.txt"));
@@ -116,7 +110,7 @@ public class StartTests {
         Assert.Equal("Update failed！", Msg);
 
         Play.Reset();
-        AppConst.PatchServerUrl = Served("0.9.0\n0.9.5");
+        AppConst.PatchServerUrl = Play.Serve(manifest: "0.9.0\n0.9.5");
         SceneManager.LoadScene("main");
         Assert.True(Play.Until(() => Play.Logged("version not found for update!  error")));
         Assert.Equal("version not found for update！ currVersion1.0.0", Msg);
@@ -126,7 +120,7 @@ public class StartTests {
     [Fact]
     public void ReloadRunsInitAgainAndResumeOnADeviceChecksWithLua() {
         Play.Reset();
-        AppConst.PatchServerUrl = Served("1.0.0\n");
+        AppConst.PatchServerUrl = Play.Serve();
         Assert.True(Play.Start());
         Play.Lua.DoString("app.marker = 1");
         AppFacade.Instance.GetManager<GameManager>("GameManager").Reload();
@@ -141,7 +135,7 @@ public class StartTests {
     [Fact]
     public void ThePreloadListReachesLuaOncePerPathGiven() {
         Play.Reset();
-        AppConst.PatchServerUrl = Served("1.0.0\n");
+        AppConst.PatchServerUrl = Play.Serve();
         Assert.True(Play.Start());
         Play.Lua.DoString(@"local launch = require('ui.launch')
             got = {}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using LuaFramework;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,8 +14,7 @@ public class TripleTests {
     // under HomeSpace, the mode set, then a frame.
     static Logic Open(GameType type = GameType.GT_STAGE, string lua = null) {
         Play.Reset();
-        AppConst.PatchServerUrl = Play.Serve(new Dictionary<string, byte[]> {
-            ["/patch/unknown/version.manifest"] = Encoding.UTF8.GetBytes("1.0.0\n") });
+        AppConst.PatchServerUrl = Play.Serve();
         Assert.True(Play.Start());
         if (lua != null) Play.Lua.DoString(lua);
         ui = ((GameObject)Object.Instantiate(Resources.Load("prefabs/ui/TripleUI"), GameObject.Find("Canvas/TripleUI").transform)).transform;

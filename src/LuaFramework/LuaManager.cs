@@ -17,7 +17,7 @@ namespace LuaFramework {
         }
 
         /// <summary>
-        /// Adds the lua bundles (Util.DataPath + "lua/*.unity3d") and starts the state. Runs once: a
+        /// Adds the lua bundles (Util.DataPath + "lua/*.unity3d"). Runs once: a
         /// reload (GameManager.Reload) keeps the running state, and GameManager runs "init" again.
         /// </summary>
         public void InitStart() {
@@ -30,7 +30,6 @@ namespace LuaFramework {
                     loader.AddBundle(bundle);
                 }
             }
-            lua.Start();
             started = true;
         }
 

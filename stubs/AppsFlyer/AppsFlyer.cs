@@ -1,16 +1,13 @@
 // Stand-in for the AppsFlyer attribution plug-in: remembers what it was told.
-// Stand-in only: IsDebug, DevKey, AppId, ConversionObject, ConversionData (settable), Reset.
+// Stand-in only: ConversionObject, ConversionData (settable), Reset.
 public static class AppsFlyer {
-    public static bool IsDebug;
-    public static string DevKey;
-    public static string AppId;
     public static string ConversionObject;
     // Stand-in only: what loadConversionData answers (to didReceiveConversionData, at once).
     public static string ConversionData = "{}";
 
-    public static void setIsDebug(bool isDebug) { IsDebug = isDebug; }
-    public static void init(string devKey) { DevKey = devKey; }
-    public static void setAppID(string appId) { AppId = appId; }
+    public static void setIsDebug(bool isDebug) { }
+    public static void init(string devKey) { }
+    public static void setAppID(string appId) { }
 
     public static void loadConversionData(string objectName) {
         ConversionObject = objectName;
@@ -19,8 +16,7 @@ public static class AppsFlyer {
 
     // Stand-in only: forgets everything (tests call it between tests).
     public static void Reset() {
-        IsDebug = false;
-        DevKey = AppId = ConversionObject = null;
+        ConversionObject = null;
         ConversionData = "{}";
     }
 }

@@ -1,18 +1,17 @@
 // Stand-in for the JPush push service plug-in (JPush.JPushBinding): remembers what it was told.
-// Stand-in only: IsDebug, ObjectName, IsStopped, Alias, Tags, RegistrationId (settable), Deliver, Reset.
+// Stand-in only: ObjectName, IsStopped, Alias, Tags, RegistrationId (settable), Deliver, Reset.
 using System.Reflection;
 using UnityEngine;
 
 namespace JPush {
     public static class JPushBinding {
-        public static bool IsDebug;
         public static string ObjectName;
         public static bool IsStopped;
         public static string Alias;
         public static string Tags;
         public static string RegistrationId = "";
 
-        public static void setDebug(bool enable) { IsDebug = enable; }
+        public static void setDebug(bool enable) { }
         public static void initJPush(string gameObject, string tags) { ObjectName = gameObject; IsStopped = false; }
         public static void stopJPush() { IsStopped = true; }
         public static void resumeJPush() { IsStopped = false; }
@@ -28,7 +27,7 @@ namespace JPush {
 
         // Stand-in only: forgets everything (tests call it between tests).
         public static void Reset() {
-            IsDebug = IsStopped = false;
+            IsStopped = false;
             ObjectName = Alias = Tags = null;
             RegistrationId = "";
         }
@@ -43,9 +42,9 @@ static class SdkMessage {
         if (go == null) {
             return;
         }
-        foreach (MonoBehaviour c in go.GetComponentsInChildren<MonoBehaviour>(true)) {
-            MethodInfo m = c.gameObject == go ? c.GetType().GetMethod(method,
-                BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(string) }, null) : null;
+        foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
+            MethodInfo m = c.GetType().GetMethod(method,
+                BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(string) }, null);
             m?.Invoke(c, new object[] { arg });
         }
     }

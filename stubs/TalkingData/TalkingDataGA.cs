@@ -1,21 +1,15 @@
 // Stand-in for the TalkingData game analytics SDK (TalkingDataGA, TDGAAccount); compiled into the game
 // assembly because it uses AccountType from src/. Remembers what it was told.
-// Stand-in only: TalkingDataGA.AppId, ChannelId, IsStarted, Events, Reset; TDGAAccount.Current and the
+// Stand-in only: TalkingDataGA.IsStarted, Events, Reset; TDGAAccount.Current and the
 // read-only properties of an account.
 using System.Collections.Generic;
 
 public static class TalkingDataGA {
-    public static string AppId;
-    public static string ChannelId;
     public static bool IsStarted;
     public static readonly List<KeyValuePair<string, Dictionary<string, object>>> Events =
         new List<KeyValuePair<string, Dictionary<string, object>>>();
 
-    public static void OnStart(string appId, string channelId) {
-        AppId = appId;
-        ChannelId = channelId;
-        IsStarted = true;
-    }
+    public static void OnStart(string appId, string channelId) { IsStarted = true; }
 
     public static void OnEnd() { IsStarted = false; }
 
@@ -25,7 +19,6 @@ public static class TalkingDataGA {
 
     // Stand-in only: forgets everything (tests call it between tests).
     public static void Reset() {
-        AppId = ChannelId = null;
         IsStarted = false;
         Events.Clear();
         TDGAAccount.Current = null;

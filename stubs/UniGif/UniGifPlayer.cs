@@ -1,6 +1,6 @@
 // Stand-in for the UniGif plug-in's player component (UniGifPlayer): decodes a GIF's frames with
 // StbImageSharp into Texture2Ds and shows them on rawImage one after another with their delays.
-// Stand-in only: frames, delays (the decoded frames and their delays in seconds).
+// Stand-in only: frames (the decoded frames).
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,6 @@ public class UniGifPlayer : MonoBehaviour {
     // Decode one texture per engine frame instead of all at once.
     public bool useCoroutineGetTexture;
     public List<Texture2D> frames = new List<Texture2D>();
-    public List<float> delays = new List<float>();
 
     public IEnumerator SetGifFromUrlCoroutine(string url, bool autoPlay = true) {
         WWW www = new WWW(url);
@@ -29,7 +28,7 @@ public class UniGifPlayer : MonoBehaviour {
     // this player and its image live (the playing runs inside this coroutine).
     public IEnumerator SetGifBytesCoroutine(byte[] bytes, bool autoPlay = true) {
         frames.Clear();
-        delays.Clear();
+        List<float> delays = new List<float>();
         foreach (AnimatedFrameResult f in ImageResult.AnimatedGifFramesFromStream(new MemoryStream(bytes), ColorComponents.RedGreenBlueAlpha)) {
             frames.Add(ToTexture(f));
             delays.Add(f.DelayInMs / 1000f);

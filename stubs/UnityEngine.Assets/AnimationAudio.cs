@@ -32,16 +32,7 @@ namespace UnityEngine {
         public void Play(string stateName) { current = stateName; }
     }
 
-    public class AudioClip : Object {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length { get { return frequency == 0 ? 0f : (float)samples / frequency; } }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
-        }
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour {
         public AudioClip clip;
@@ -58,7 +49,6 @@ namespace UnityEngine {
         }
 
         public void PlayOneShot(AudioClip shot) { played.Add(shot); }
-        public void PlayOneShot(AudioClip shot, float volumeScale) { played.Add(shot); }
         public void Stop() { isPlaying = false; }
     }
 }

@@ -12,11 +12,6 @@ namespace UnityEngine {
     public class AndroidJavaObject {
         // Stand-in only: every call made on any Java object, e.g. "moveTaskToBack(True)".
         public static readonly List<string> calls = new List<string>();
-        public readonly string className;
-
-        public AndroidJavaObject(string className, params object[] args) {
-            this.className = className;
-        }
 
         static void Record(string method, object[] args) {
             calls.Add(method + "(" + string.Join(", ", args) + ")");
@@ -24,14 +19,14 @@ namespace UnityEngine {
 
         public T Call<T>(string method, params object[] args) { Record(method, args); return default; }
 
-        // A Java object field gives a stand-in object named after the field; other values are default.
+        // A Java object field gives a stand-in object; other values are default.
         public T GetStatic<T>(string field) {
-            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(field) : default;
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default;
         }
     }
 
     public class AndroidJavaClass : AndroidJavaObject {
-        public AndroidJavaClass(string className) : base(className) { }
+        public AndroidJavaClass(string className) { }
     }
 
     public class GUIStyleState {
@@ -44,7 +39,6 @@ namespace UnityEngine {
     }
 
     public static class GUI {
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
 }

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Shader : Object {
         public static Shader Find(string name) {
             return new Shader { name = name };
@@ -39,11 +37,7 @@ namespace UnityEngine {
         Material shared;
         // A clone gets its own instance again when it first asks for .material.
         [NonSerialized] bool own;
-        public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-
-        public Material sharedMaterial { get { return shared; } set { shared = value; own = false; } }
 
         // As in Unity, the first read gives this renderer its own copy of the shared material.
         public Material material {
@@ -60,7 +54,6 @@ namespace UnityEngine {
 
     public class SpriteRenderer : Renderer {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class Camera : Behaviour {
@@ -69,11 +62,7 @@ namespace UnityEngine {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
         public RenderTexture targetTexture;
-        public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         // The first enabled, active camera tagged MainCamera.
         public static Camera main {
@@ -132,9 +121,6 @@ namespace UnityEngine {
         public float nearClipPlane = 0.1f;
         public float farClipPlane = 100f;
         public float fieldOfView = 60f;
-        public float aspectRatio = 1f;
-        public bool orthographic;
-        public float orthographicSize = 10f;
         public Material material = new Material(Shader.Find("Projector/Multiply"));
     }
 

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine {
@@ -61,18 +60,11 @@ namespace UnityEngine {
             return null;
         }
 
-        public bool Contains(string name) { return Find(name) != null; }
-        public string[] GetAllAssetNames() { return entries.Keys.ToArray(); }
-
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(TextAsset)); }
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-
-        public Object LoadAsset(string name, Type type) {
+        public T LoadAsset<T>(string name) where T : Object {
             string key = Find(name);
             if (key == null) return null;
-            byte[] data = entries[key];
-            if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest();
-            return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(data) { name = Path.GetFileNameWithoutExtension(key) } : null;
+            if (typeof(T) == typeof(AssetBundleManifest)) return new AssetBundleManifest() as T;
+            return new TextAsset(entries[key]) { name = Path.GetFileNameWithoutExtension(key) } as T;
         }
 
         public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); }

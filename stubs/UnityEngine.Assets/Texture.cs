@@ -8,8 +8,7 @@ using StbImageSharp;
 using StbImageWriteSharp;
 
 namespace UnityEngine {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
     public class Texture : Object {
         public int width { get; protected set; }
         public int height { get; protected set; }
@@ -19,14 +18,9 @@ namespace UnityEngine {
         // RGBA bytes, bottom row first.
         byte[] data;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
-            this.format = format;
+        public Texture2D(int width, int height) {
             Resize(width, height);
         }
-
-        public TextureFormat format { get; private set; }
 
         void Resize(int w, int h) {
             width = w;
@@ -90,19 +84,12 @@ namespace UnityEngine {
 
     public class RenderTexture : Texture {
         public static RenderTexture active;
-        public int depth;
-        public RenderTextureFormat format;
         public bool isPowerOfTwo;
-
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
-
     }
 
     public class Sprite : Object {
@@ -126,8 +113,6 @@ namespace UnityEngine {
 
     public class TextAsset : Object {
         readonly byte[] data;
-
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
 
         public TextAsset(byte[] bytes) {
             data = bytes;

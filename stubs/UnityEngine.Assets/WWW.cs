@@ -14,8 +14,6 @@ namespace UnityEngine {
         public void AddField(string fieldName, string value) {
             fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
         }
-
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
     public class WWW : CustomYieldInstruction {
@@ -28,13 +26,10 @@ namespace UnityEngine {
         public WWW(string url) : this(url, null) { }
 
         public WWW(string url, WWWForm form) {
-            this.url = url;
-            task = Task.Run(() => Fetch(form));
+            task = Task.Run(() => Fetch(url, form));
         }
 
-        public string url { get; private set; }
-
-        async Task Fetch(WWWForm form) {
+        async Task Fetch(string url, WWWForm form) {
             try {
                 if (!url.Contains("://") || url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) {
                     string path = url;

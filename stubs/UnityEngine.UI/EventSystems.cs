@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems {
         protected virtual void OnEnable() { current = this; }
         protected virtual void OnDisable() { if (current == this) current = null; }
 
-        public bool IsPointerOverGameObject() { return pointerOverGameObject; }
         public bool IsPointerOverGameObject(int pointerId) { return pointerOverGameObject; }
     }
 

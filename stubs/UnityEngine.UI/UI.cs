@@ -66,7 +66,7 @@ namespace UnityEngine.UI {
     }
 
     public class Selectable : UIBehaviour {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint = 1, Animation = 3 }
 
         public Transition transition = Transition.ColorTint;
     }
@@ -105,17 +105,15 @@ namespace UnityEngine.UI {
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-
-        // Clamped to minValue..maxValue; a change fires onValueChanged.
-        public float value { get { return m_Value; } set { Set(value); } }
-
-        void Set(float v) {
-            v = Mathf.Clamp(v, m_MinValue, m_MaxValue);
-            if (v == m_Value) return;
-            m_Value = v;
-            onValueChanged.Invoke(v);
+        // Clamped to m_MinValue..m_MaxValue; a change fires onValueChanged.
+        public float value {
+            get { return m_Value; }
+            set {
+                value = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (value == m_Value) return;
+                m_Value = value;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 

@@ -1,10 +1,4 @@
-// Stand-in for UnityEngine.Video's VideoPlayer: nothing is decoded; it remembers whether it plays.
+// Stand-in for UnityEngine.Video: only the namespace is used (a `using` in src/StaminaConfig.cs).
 namespace UnityEngine.Video {
-    public class VideoPlayer : Behaviour {
-        public string url;
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class VideoPlayer : Behaviour { }
 }

@@ -7,10 +7,10 @@ using System.Reflection;
 namespace UnityEngine {
     public enum RuntimePlatform {
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WP8Player = 20
+        LinuxPlayer = 13, WP8Player = 20
     }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Russian = 30, Spanish = 34, Unknown = 42 }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum SystemLanguage { Chinese = 6, English = 10 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     public static class SleepTimeout {
         public const int NeverSleep = -1;
@@ -31,7 +31,6 @@ namespace UnityEngine {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static string version { get; set; } =
             typeof(Application).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion.Split('+')[0];
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
@@ -52,34 +51,30 @@ namespace UnityEngine {
 
     public static class Debug {
         public static void Log(object message) => Console.Out.WriteLine("[Log] " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.Out.WriteLine("[Warning] " + message);
         public static void LogError(object message) => Console.Out.WriteLine("[Error] " + message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => Console.Out.WriteLine("[Exception] " + e);
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
     public struct Touch {
         public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, Mouse0 = 323 }
+    public enum KeyCode { Escape = 27, A = 97 }
 
     // Tests set the state; the "down" sets and touches clear after each Engine.Step.
     public static class Input {
         public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         public static readonly HashSet<int> mouseDown = new HashSet<int>();
         public static readonly List<Touch> touches = new List<Touch>();
-        public static Vector3 mousePosition { get; set; }
         public static bool GetKey(KeyCode k) => keysHeld.Contains(k);
         public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
         public static bool GetMouseButtonDown(int b) => mouseDown.Contains(b);
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int i) => touches[i];
         internal static void EndFrame() { keysDown.Clear(); mouseDown.Clear(); touches.Clear(); }
-        internal static void Reset() { EndFrame(); keysHeld.Clear(); mousePosition = Vector3.zero; }
+        internal static void Reset() { EndFrame(); keysHeld.Clear(); }
     }
 }

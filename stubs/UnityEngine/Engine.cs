@@ -13,11 +13,8 @@ namespace UnityEngine {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public abstract class CustomYieldInstruction : IEnumerator {
+    public abstract class CustomYieldInstruction {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
     public sealed class Coroutine : YieldInstruction {
         internal readonly MonoBehaviour owner;
@@ -33,12 +30,9 @@ namespace UnityEngine {
         internal bool awoken, live, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(c => c.owner == this && c.stack.Last() == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.owner == this);
         public void Invoke(string method, float time) => Engine.AddInvoke(this, method, time, -1f);
         public void InvokeRepeating(string method, float time, float repeatRate) => Engine.AddInvoke(this, method, time, repeatRate);
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string method) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == method);
         public static void print(object message) => Debug.Log(message);
     }
@@ -46,7 +40,6 @@ namespace UnityEngine {
     public static class Time {
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
@@ -74,7 +67,6 @@ namespace UnityEngine {
             stepping = true;
             try {
                 Time.frameCount++;
-                Time.unscaledDeltaTime = deltaTime;
                 Time.deltaTime = deltaTime * Time.timeScale;
                 Time.time += Time.deltaTime;
                 foreach (var b in Live()) if (!b.started && b.live) { b.started = true; Call(b, "Start"); }
@@ -105,7 +97,7 @@ namespace UnityEngine {
             foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parentField == null) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear();
             building = 0; stepping = false; pendingScene = null; Tick = null;
-            Time.deltaTime = Time.unscaledDeltaTime = Time.time = 0f;
+            Time.deltaTime = Time.time = 0f;
             Time.timeScale = 1f; Time.frameCount = 0;
             Resources.templates.Clear();
             Input.Reset();
@@ -194,7 +186,7 @@ namespace UnityEngine {
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.wait = y;
                 if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
                 return;

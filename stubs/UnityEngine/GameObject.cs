@@ -8,11 +8,9 @@ namespace UnityEngine {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfField = true, dontDestroy, template;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) {
             this.name = name;
             components.Add(new Transform { gameObjectField = this });
@@ -33,7 +31,6 @@ namespace UnityEngine {
             activeSelfField = value;
             Engine.Activate(this);
         }
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type) {
@@ -56,34 +53,16 @@ namespace UnityEngine {
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) =>
-            GetComponentsInChildren(type, includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
-            GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-            var res = new List<Component>();
-            Collect(transform, type, includeInactive, res);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) {
+            var res = new List<T>();
+            Collect(transform, includeInactive, res);
             return res.ToArray();
         }
-        static void Collect(Transform t, Type type, bool includeInactive, List<Component> res) {
+        static void Collect<T>(Transform t, bool includeInactive, List<T> res) {
             if (!includeInactive && !t.gameObject.activeInHierarchy) return;
-            res.AddRange(t.gameObject.GetComponents(type));
-            foreach (var c in t.children) Collect(c, type, includeInactive, res);
-        }
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-        public Component GetComponentInParent(Type type) {
-            for (Transform t = transform; t != null; t = t.parent) {
-                var c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
+            res.AddRange(t.gameObject.GetComponents<T>());
+            foreach (var c in t.children) Collect(c, includeInactive, res);
         }
 
         // Scene roots, then "a/b/c" under them; active objects only.
@@ -102,7 +81,6 @@ namespace UnityEngine {
         }
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
     }
 
     public class Component : Object {
@@ -110,18 +88,10 @@ namespace UnityEngine {
         public GameObject gameObject => gameObjectField;
         public Transform transform => gameObjectField.transform;
         public override string name { get => gameObjectField.name; set => gameObjectField.name = value; }
-        public string tag { get => gameObjectField.tag; set => gameObjectField.tag = value; }
         public bool CompareTag(string t) => gameObjectField.tag == t;
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
-        public Component GetComponent(string type) => gameObjectField.GetComponent(type);
         public T[] GetComponents<T>() => gameObjectField.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObjectField.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => gameObjectField.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => gameObjectField.GetComponentInChildren(type);
-        public T[] GetComponentsInChildren<T>() => gameObjectField.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectField.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObjectField.GetComponentInParent<T>();
+        public T[] GetComponentsInChildren<T>() => gameObjectField.GetComponentsInChildren<T>(false);
     }
 
     public class Behaviour : Component {

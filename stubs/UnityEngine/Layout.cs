@@ -168,7 +168,7 @@ namespace UnityEngine {
             string key = asset ? path + "|" + type.Name : path;
             if (!templates.TryGetValue(key, out Object res) || !res) {
                 if (asset) {
-                    if (type == typeof(AudioClip)) res = AudioClip.Create(last, 1, 1, 44100, false);
+                    if (type == typeof(AudioClip)) res = new AudioClip();
                     else if (type == typeof(Texture2D)) res = new Texture2D(1, 1);
                     else if (type == typeof(Sprite)) res = BlankSprite();
                     else return null;

@@ -6,11 +6,11 @@ using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { DontSave = 52 }
 
     public class Object {
         static int nextId;
-        readonly int id = ++nextId;
+        int id = ++nextId;
         internal bool destroyed;
         string objName = "";
 
@@ -34,9 +34,6 @@ namespace UnityEngine {
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) {
-            if (!IsNull(obj)) Engine.DestroyNow(obj);
-        }
         public static void DontDestroyOnLoad(Object obj) {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.dontDestroy = true;
@@ -51,29 +48,18 @@ namespace UnityEngine {
             return res.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, default, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Clone(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original) => Clone(original, null, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Clone(original, parent, true, position, rotation);
+        public static Object Instantiate(Object original) => Instantiate(original, null);
 
-        // Copy of a plain asset (Material, Sprite...): a member-wise copy under a new id.
-        protected virtual Object CloneAsset() {
-            var o = (Object)MemberwiseClone();
-            typeof(Object).GetField("id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, ++nextId);
-            return o;
-        }
-
-        static Object Clone(Object original, Transform parent, bool placed, Vector3 pos, Quaternion rot) {
+        public static Object Instantiate(Object original, Transform parent) {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null) { var a = original.CloneAsset(); a.name = original.name + "(Clone)"; return a; }
+            if (srcGo == null) {
+                // A plain asset (Material, Sprite...): a member-wise copy under a new id.
+                var a = (Object)original.MemberwiseClone();
+                a.id = ++nextId;
+                a.name = original.name + "(Clone)";
+                return a;
+            }
             var map = new Dictionary<Object, Object>();
             GameObject copy;
             Engine.building++;
@@ -84,7 +70,6 @@ namespace UnityEngine {
             } finally { Engine.building--; }
             copy.name = srcGo.name + "(Clone)";
             if (parent != null) copy.transform.SetParent(parent, false);
-            if (placed) { copy.transform.position = pos; copy.transform.rotation = rot; }
             Engine.Activate(copy);
             return map[original];
         }
@@ -92,7 +77,7 @@ namespace UnityEngine {
         static GameObject CopyObjects(GameObject src, Dictionary<Object, Object> map) {
             var go = new GameObject(src.name);
             map[src] = go;
-            go.tag = src.tag; go.layer = src.layer; go.activeSelf = src.activeSelf;
+            go.tag = src.tag; go.activeSelf = src.activeSelf;
             foreach (var c in src.components) {
                 Component nc = c is Transform && !(c is RectTransform) ? go.transform : go.AddComponent(c.GetType());
                 map[c] = nc;

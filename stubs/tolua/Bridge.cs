@@ -71,11 +71,11 @@ namespace LuaInterface {
             return 1;
         }
 
-        static int Cache(Lua l, LuaState s, object o, int classIdx, string key) {
-            s.Push(l, o);
+        // Stores the value on top in the table at argument 3 under key, and returns it.
+        static int Cache(Lua l, LuaState s, string key) {
             s.Push(l, key);
             l.PushCopy(-2);
-            l.RawSet(classIdx);
+            l.RawSet(3);
             return 1;
         }
 
@@ -88,15 +88,13 @@ namespace LuaInterface {
             }
             MethodGroup g = Group(t, k);
             if (g != null) {
-                return Cache(l, s, g, 3, k);
+                s.Push(l, g);
+                return Cache(l, s, k);
             }
             Type nested = t.GetNestedType(k);
             if (nested != null) {
                 s.PushClass(l, nested);
-                s.Push(l, k);
-                l.PushCopy(-2);
-                l.RawSet(3);
-                return 1;
+                return Cache(l, s, k);
             }
             PropertyInfo p = Prop(t, k, Statics);
             if (p != null) {
@@ -120,7 +118,8 @@ namespace LuaInterface {
                 string k = ToLua.ToStr(l, 2);
                 MethodGroup g = Group(t, k);
                 if (g != null) {
-                    return Cache(l, s, g, 3, k);
+                    s.Push(l, g);
+                    return Cache(l, s, k);
                 }
                 PropertyInfo p = Prop(t, k, All);
                 if (p != null) {
@@ -293,18 +292,13 @@ namespace LuaInterface {
             Type t;
             if (types.TryGetValue(full, out t)) {
                 s.PushClass(l, t);
+                return Cache(l, s, k);
             }
-            else if (namespaceNames.Contains(full)) {
+            if (namespaceNames.Contains(full)) {
                 l.RawGetInteger(LuaRegistry.Index, s.Namespace(l, full));
                 return 1;
             }
-            else {
-                return Push(l, s, null);
-            }
-            s.Push(l, k);
-            l.PushCopy(-2);
-            l.RawSet(3);
-            return 1;
+            return Push(l, s, null);
         }
 
         static int Obj(Lua l, LuaState s) {
@@ -562,9 +556,6 @@ namespace LuaInterface {
         }
 
         internal static object Convert(object v, Type t) {
-            if (t.IsByRef) {
-                t = t.GetElementType();
-            }
             if (v == null) {
                 return t.IsValueType && Nullable.GetUnderlyingType(t) == null ? Activator.CreateInstance(t) : null;
             }

@@ -159,6 +159,19 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
             return PCall(top, 0);
         }
 
+        // Calls the function in registry slot fnRef with args, protected: a Lua error becomes a
+        // LuaException with the Lua message and traceback.
+        internal object[] Call(int fnRef, params object[] args) {
+            lua.CheckStack(args.Length + 3);
+            int top = lua.GetTop();
+            lua.RawGetInteger(LuaRegistry.Index, msghRef);
+            lua.RawGetInteger(LuaRegistry.Index, fnRef);
+            foreach (object a in args) {
+                Push(lua, a);
+            }
+            return PCall(top, args.Length);
+        }
+
         // Runs the function sitting above the message handler at top+1 with nargs arguments.
         internal object[] PCall(int top, int nargs) {
             if (lua.PCall(nargs, -1, top + 1) != LuaStatus.OK) {
@@ -211,7 +224,7 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
         }
 
         public void BeginClass(Type t, Type baseType, string name = null) {
-            current = GetClass(t, baseType);
+            current = GetClass(lua, t, baseType);
             current.registered = true;
             // The class table goes to the type's namespace path (global for no namespace).
             string ns = t.Namespace;
@@ -219,7 +232,7 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
                 lua.PushGlobalTable();
             }
             else {
-                lua.RawGetInteger(LuaRegistry.Index, Namespace(ns));
+                lua.RawGetInteger(LuaRegistry.Index, Namespace(lua, ns));
             }
             lua.PushString(name ?? t.Name);
             lua.RawGetInteger(LuaRegistry.Index, current.C);
@@ -275,10 +288,6 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
         }
 
         // The class (class table and instance metatable) of a type; made on first use.
-        Cls GetClass(Type t, Type baseType = null) {
-            return GetClass(lua, t, baseType);
-        }
-
         Cls GetClass(Lua l, Type t, Type baseType = null) {
             Cls c;
             if (classes.TryGetValue(t, out c)) {
@@ -315,10 +324,6 @@ return MARK, wrap, mkclass, mkns, msgh, tget, tset, setmetatable({}, {__mode = '
         }
 
         // The namespace table of a dotted name, linked into its parent (the globals at the top).
-        internal int Namespace(string name) {
-            return Namespace(lua, name);
-        }
-
         internal int Namespace(Lua l, string name) {
             int r;
             if (namespaces.TryGetValue(name, out r)) {

@@ -25,25 +25,11 @@ namespace LuaInterface {
 
         // Reads and writes go through protected Lua calls, so metamethod errors become LuaException.
         object Get(object key) {
-            Lua l = state.lua;
-            int top = l.GetTop();
-            l.RawGetInteger(LuaRegistry.Index, state.msghRef);
-            l.RawGetInteger(LuaRegistry.Index, state.tgetRef);
-            l.RawGetInteger(LuaRegistry.Index, reference);
-            state.Push(l, key);
-            object[] r = state.PCall(top, 2);
-            return r.Length > 0 ? r[0] : null;
+            return state.Call(state.tgetRef, this, key)[0];
         }
 
         void Set(object key, object value) {
-            Lua l = state.lua;
-            int top = l.GetTop();
-            l.RawGetInteger(LuaRegistry.Index, state.msghRef);
-            l.RawGetInteger(LuaRegistry.Index, state.tsetRef);
-            l.RawGetInteger(LuaRegistry.Index, reference);
-            state.Push(l, key);
-            state.Push(l, value);
-            state.PCall(top, 3);
+            state.Call(state.tsetRef, this, key, value);
         }
 
         public object this[string key] {
@@ -72,16 +58,7 @@ namespace LuaInterface {
 
         // A Lua error becomes a LuaException with the Lua message and traceback.
         public object[] Call(params object[] args) {
-            Lua l = state.lua;
-            args = args ?? new object[0];
-            l.CheckStack(args.Length + 3);
-            int top = l.GetTop();
-            l.RawGetInteger(LuaRegistry.Index, state.msghRef);
-            l.RawGetInteger(LuaRegistry.Index, reference);
-            foreach (object a in args) {
-                state.Push(l, a);
-            }
-            return state.PCall(top, args.Length);
+            return state.Call(reference, args ?? new object[0]);
         }
     }
 }

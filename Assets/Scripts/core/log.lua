@@ -12,7 +12,6 @@ function M.debug(msg)
         f:write(line, "\n")
         f:close()
     end
-    return line
 end
 
 return M
