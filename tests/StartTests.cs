@@ -110,7 +110,7 @@ public class StartTests {
         Assert.Equal("Update failed！", Msg);
 
         Play.Reset();
-        AppConst.PatchServerUrl = Play.Serve(manifest: "0.9.0\n0.9.5");
+        AppConst.PatchServerUrl = Play.Serve(manifest: "0.9.0\n0.9.5\n");
         SceneManager.LoadScene("main");
         Assert.True(Play.Until(() => Play.Logged("version not found for update!  error")));
         Assert.Equal("version not found for update！ currVersion1.0.0", Msg);

@@ -250,7 +250,7 @@ namespace LuaFramework {
             List<string> updateList = new List<string>();
 
             //find newer version to update
-            string[] versionList = www.text.Split('\n');
+            string[] versionList = www.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = versionList.Length - 1; i >= 0; --i) {
                 string version = versionList[i];
                 if (string.IsNullOrEmpty(version))
