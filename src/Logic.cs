@@ -358,6 +358,10 @@ public class Logic : Base
         config.count = Convert.ToInt32(value["count"]);
         config.isBoss = isBoss || Convert.ToBoolean(value["isBoss"]);
 
+        if (_monster != null)
+        {
+            Destroy(_monster.gameObject);
+        }
         GameObject go = Instantiate(Resources.Load(config.model)) as GameObject;
         go.transform.SetParent(transform);
         _monster = go.GetComponent<Monster>();

@@ -193,6 +193,7 @@ public class TripleTests {
         Monster boss = logic.GetMonster();
         Vector3 home = logic.transform.localPosition;
         Play.Frames(0.55f);
+        Assert.Single(Kids(logic.transform), t => t.GetComponent<Monster>() != null);
         Assert.True(logic.transform.localPosition.x > home.x + 0.01f);
         Play.Frames(0.4f);
         Near(home, logic.transform.localPosition);
