@@ -222,11 +222,11 @@ namespace ixteria {
             String fileName;
             if (url.EndsWith(".gif"))
             {
-                fileName = path + url.GetHashCode() + ".gif";
+                fileName = path + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url))) + ".gif";
             }
             else
             {
-                fileName = path + url.GetHashCode() + ".png";
+                fileName = path + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url))) + ".png";
             }
 
             return fileName;

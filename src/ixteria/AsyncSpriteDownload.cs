@@ -157,7 +157,7 @@ namespace ixteria
                 path = Application.persistentDataPath + "/ImageCache/";
             }
 
-            String fileName = path + url.GetHashCode() + ".png";
+            String fileName = path + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url))) + ".png";
 
             return fileName;
         }
