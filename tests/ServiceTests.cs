@@ -9,6 +9,7 @@ using JPush;
 using Lean.Touch;
 using LuaFramework;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -323,18 +324,9 @@ public class ServiceTests {
         Started();
         foreach (string name in new[] { "leanTouchObject", "LeanPanSmoothScript", "LeanZoomCameraSmoothScript" })
             typeof(MapController).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var root = new GameObject("mapCameraP");
-        var cameraObject = new GameObject("Camera");
-        cameraObject.transform.SetParent(root.transform);
-        var cam = cameraObject.AddComponent<Camera>();
-        cam.orthographic = true;
-        cam.orthographicSize = 10;
-        var pan = cameraObject.AddComponent<LeanPanSmooth>();
-        var touch = new GameObject("LeanTouch");
-        touch.transform.SetParent(root.transform);
-        var zoomObject = new GameObject("LeanZoomCameraSmooth");
-        zoomObject.transform.SetParent(touch.transform);
-        zoomObject.AddComponent<LeanZoomCameraSmooth>().Camera = cam;
+        var cam = GameObject.Find("mapCameraP/Camera").GetComponent<Camera>();
+        var pan = cam.GetComponent<LeanPanSmooth>();
+        var touch = GameObject.Find("mapCameraP/LeanTouch");
 
         Play.Lua.DoString("ixteria.MapController.setMapEnable(false)");
         Assert.False(pan.enabled || touch.activeSelf);
@@ -347,5 +339,20 @@ public class ServiceTests {
         Play.Lua.DoString("allowDrag = true");
         Assert.True(IslandDragBehaviour.CanDrag());
         IslandDragBehaviour.checker = null;
+    }
+
+    [Fact]
+    public void UITouchDetectTellsLuaWhetherThePressBeganOnUI() {
+        Started();
+        GameObject.Find("Canvas").AddComponent<UITouchDetect>();
+        EventSystem.current.pointerOverGameObject = true;
+        Input.mouseDown.Add(0);
+        Engine.Step(1 / 60f);
+        EventSystem.current.pointerOverGameObject = false;
+        Engine.Step(1 / 60f);
+        Assert.Equal(true, Play.Lua1("return ixteria.UITouchDetect.isTouchOnUI()"));
+        Input.touches.Add(new Touch { fingerId = 1, phase = TouchPhase.Began });
+        Engine.Step(1 / 60f);
+        Assert.Equal(false, Play.Lua1("return ixteria.UITouchDetect.isTouchOnUI()"));
     }
 }

@@ -303,22 +303,6 @@ public class WidgetTests {
     }
 
     [Fact]
-    public void UITouchDetectTellsLuaWhetherThePressBeganOnUI() {
-        LuaState lua = Lua();
-        var events = Go("EventSystem").AddComponent<EventSystem>();
-        Go("touch").AddComponent<UITouchDetect>();
-        events.pointerOverGameObject = true;
-        Input.mouseDown.Add(0);
-        Engine.Step(1 / 60f);
-        events.pointerOverGameObject = false;
-        Engine.Step(1 / 60f);
-        Assert.Equal(true, Run(lua, "return ixteria.UITouchDetect.isTouchOnUI()")[0]);
-        Input.touches.Add(new Touch { fingerId = 1, phase = TouchPhase.Began });
-        Engine.Step(1 / 60f);
-        Assert.Equal(false, Run(lua, "return ixteria.UITouchDetect.isTouchOnUI()")[0]);
-    }
-
-    [Fact]
     public void EventTrigerRunsANumberedActionOnceAndIgnoresOtherNames() {
         Play.Reset();
         var mail = Go("1");
