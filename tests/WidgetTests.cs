@@ -360,7 +360,7 @@ public class WidgetTests {
     }
 
     [Fact]
-    public void ITweenPathAnimationRunsThePathFromItsFirstNodeAndCallsBack() {
+    public void ITweenPathAnimationRunsThePathFromItsFirstNodeAgainAndCallsBack() {
         Play.Reset();
         var bird = Go("bird");
         var path = bird.AddComponent<iTweenPath>();
@@ -371,6 +371,9 @@ public class WidgetTests {
         var anim = bird.AddComponent<iTweenPathAnimation>();
         Engine.Step(1 / 60f);
         Assert.True((bird.transform.localPosition - Vector3.zero).magnitude < 1);
+        Play.Frames(0.5f);
+        anim.Run();
+        Near(Vector3.zero, bird.transform.localPosition);
         Play.Frames(1.1f);
         Near(new Vector3(10, 10, 0), bird.transform.localPosition);
 

@@ -24,12 +24,13 @@ namespace ixteria{
 		    {
 			    path[i] = iTweenComponent.nodes[i];
 		    }
-		    // Starts at the first node; a path with no nodes throws here.
-		    transform.localPosition = path[0];
-		    // Kill any earlier run so two sequences never drive the transform at once.
+		    // Kill any earlier run first (killing completes it at its last node), so two sequences never
+		    // drive the transform at once and the placing below is not undone.
 		    if(sq != null){
 			    sq.Kill (true);
 		    }
+		    // Starts at the first node; a path with no nodes throws here.
+		    transform.localPosition = path[0];
 		    sq = DOTween.Sequence ();
 		    sq.Append( transform.DOLocalPath(path, iTweenComponent.duringtime, PathType.CatmullRom, PathMode.Full3D, 10, Color.red).SetEase(animationMode));
 		    // With a callback the path plays once, then calls it; otherwise it loops loopTimes.
