@@ -220,13 +220,14 @@ namespace ixteria {
             }
 
             String fileName;
+            String name = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url)));
             if (url.EndsWith(".gif"))
             {
-                fileName = path + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url))) + ".gif";
+                fileName = path + name + ".gif";
             }
             else
             {
-                fileName = path + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url))) + ".png";
+                fileName = path + name + ".png";
             }
 
             return fileName;
