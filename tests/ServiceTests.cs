@@ -81,7 +81,7 @@ public class ServiceTests {
         FB.RestoredUserId = "7";
         FbCall("initSdk()");
         Assert.False(FB.IsLoggedIn);
-        Assert.Equal(new object[] { true, true, null }, new[] { Fb("loading"), Fb("waiting"), Fb("fid") });
+        Assert.Equal(new object[] { false, false, null, "" }, new[] { Fb("loading"), Fb("waiting"), Fb("fid"), Fb("loginStatus") });
     }
 
     [Fact]

@@ -40,6 +40,14 @@ public class StartTests {
         Assert.Equal(Util.DataPath, Play.Lua1("return app.dataPath"));
         Assert.Equal(Util.DataPath + "log", Play.Lua1("return app.logDir"));
         Assert.Equal(true, Play.Lua1("return require('ui.notice').initialized"));
+
+        // On a device the zip is read once through WWW, not unzipped again from the package path.
+        Play.Reset();
+        Application.platform = RuntimePlatform.Android;
+        SceneManager.LoadScene("main");
+        Assert.True(Play.Until(() => Play.Logged("OnUpgradeResource begin")));
+        Assert.True(File.Exists(Util.DataPath + "lua/lua_ui.unity3d"));
+        Assert.False(Play.Logged("copy zip end"));
     }
 
     [Fact]
@@ -53,7 +61,7 @@ public class StartTests {
         Play.Reset();
         Application.persistentDataPath = data;
         AppConst.PatchServerUrl = Play.Serve();
-        Assert.True(Play.Start());
+        if (!Play.Start()) throw new System.Exception(string.Join("\n", MyLogView.lines) + "\nMSG " + Msg);
         Assert.False(Play.Logged("copy zip end"));
         Assert.True(Play.Logged("热更新检测并且更新完成 currVersion1.0.0"));
 
@@ -76,6 +84,13 @@ public class StartTests {
         return ms.ToArray();
     }
 
+    static byte[] Patch(params (string name, byte[] bytes)[] entries) {
+        var zip = new MemoryStream();
+        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            foreach (var (name, bytes) in entries) using (var s = archive.CreateEntry(name).Open()) s.Write(bytes);
+        return zip.ToArray();
+    }
+
     [Fact]
     public void HotUpdateAddsDeletesAndPatchesFiles() {
         Play.Reset();
@@ -84,17 +99,15 @@ public class StartTests {
         string data = Util.DataPath;
         File.WriteAllText(data + "old.txt", "gone soon");
         File.WriteAllText(data + "mod.txt", "abcd-old");
+        // Line ends of either kind, in the manifest and in the client's version.txt, are not part of a version.
+        File.WriteAllText(data + "version.txt", "1.0.0\r\n");
 
-        var zip = new MemoryStream();
-        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true)) {
-            void Add(string name, byte[] bytes) { using (var s = archive.CreateEntry(name).Open()) s.Write(bytes); }
-            Add("update.manifest", Encoding.UTF8.GetBytes("new|sub/new.txt\ndel|old.txt\nmod|mod.txt\n"));
-            Add("sub/new.txt", Encoding.UTF8.GetBytes("fresh"));
-            Add("mod.txt.delta", Delta(Encoding.UTF8.GetBytes("abcd-old"), Encoding.UTF8.GetBytes("abcd-new!")));
-        }
+        byte[] zip = Patch(("update.manifest", Encoding.UTF8.GetBytes("new|sub/new.txt\ndel|old.txt\nmod|mod.txt\n")),
+            ("sub/new.txt", Encoding.UTF8.GetBytes("fresh")),
+            ("mod.txt.delta", Delta(Encoding.UTF8.GetBytes("abcd-old"), Encoding.UTF8.GetBytes("abcd-new!"))));
         Play.Reset();
         Application.persistentDataPath = Path.GetDirectoryName(data.TrimEnd('/'));
-        AppConst.PatchServerUrl = Play.Serve(new Dictionary<string, byte[]> { ["/patch/unknown/1.0.0-1.0.1.zip"] = zip.ToArray() }, "1.0.0\n1.0.1");
+        AppConst.PatchServerUrl = Play.Serve(new Dictionary<string, byte[]> { ["/patch/unknown/1.0.0-1.0.1.zip"] = zip }, "1.0.0\r\n1.0.1\r\n");
         Assert.True(Play.Start());
         Assert.True(Play.Logged("热更新检测并且更新完成 currVersion1.0.1"));
         Assert.Equal("fresh", File.ReadAllText(data + "sub/new.txt"));
@@ -114,6 +127,26 @@ public class StartTests {
         SceneManager.LoadScene("main");
         Assert.True(Play.Until(() => Play.Logged("version not found for update!  error")));
         Assert.Equal("version not found for update！ currVersion1.0.0", Msg);
+        Assert.False(Play.Logged("LuaManager.InitStart start"));
+
+        // A patch that can't be had, or a manifest line leading out of the data folder, stops the update.
+        Play.Reset();
+        AppConst.PatchServerUrl = Play.Serve(manifest: "1.0.0\n1.0.1\n");
+        SceneManager.LoadScene("main");
+        Assert.True(Play.Until(() => Msg == "faield to update from 1.0.0 to 1.0.1"));
+        Play.Frames(1);
+        Assert.False(Play.Logged("LuaManager.InitStart start"));
+
+        Play.Reset();
+        string outside = Application.persistentDataPath + "/kept.txt";
+        AppConst.PatchServerUrl = Play.Serve(new Dictionary<string, byte[]> {
+            ["/patch/unknown/1.0.0-1.0.1.zip"] = Patch(("update.manifest", Encoding.UTF8.GetBytes("del|../kept.txt\n"))) }, "1.0.0\n1.0.1\n");
+        SceneManager.LoadScene("main");
+        Assert.True(Play.Until(() => Play.Logged("copy zip end")));
+        File.WriteAllText(outside, "mine");
+        Assert.True(Play.Until(() => Msg == "update.manifest maybe corrupted!"));
+        Play.Frames(1);
+        Assert.True(File.Exists(outside));
         Assert.False(Play.Logged("LuaManager.InitStart start"));
     }
 

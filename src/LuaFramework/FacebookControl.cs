@@ -199,7 +199,7 @@ namespace LuaFramework {
         public void HandleAppReqResult(Facebook.Unity.IResult result) {
 
             var dict = result.ResultDictionary;
-            if(dict.ContainsKey("data")){
+            if(dict != null && dict.ContainsKey("data")){
                 var list = (System.Collections.Generic.List<object>)dict["data"];
                 if(list.Count > 0){
 
@@ -269,7 +269,7 @@ namespace LuaFramework {
             _luaMgr.Lua.LuaCreateTable(0,0);
             LuaTable ct = new LuaTable(_luaMgr.Lua.ToLuaRef(), _luaMgr.Lua);
             
-            if(dict.ContainsKey("data"))
+            if(dict != null && dict.ContainsKey("data"))
             {
                 // Shared with getInviteFriendsBack, so it holds whichever list arrived last.
                 iviteList = ((System.Collections.Generic.List<object>)dict["data"]);
@@ -328,7 +328,7 @@ namespace LuaFramework {
             _luaMgr.Lua.LuaCreateTable(0,0);
             LuaTable ct = new LuaTable(_luaMgr.Lua.ToLuaRef(), _luaMgr.Lua);
             
-            if(dict.ContainsKey("data"))
+            if(dict != null && dict.ContainsKey("data"))
             {
                 iviteList = ((System.Collections.Generic.List<object>)dict["data"]);
                 if (iviteList.Count > 0)
@@ -423,16 +423,20 @@ namespace LuaFramework {
         }
 
         /// <summary>
-        /// Null and error results log out without telling Lua. A valid result needs id, name and
-        /// picture; picture.data.url is optional.
+        /// Null and error results log out, hide the loading and tell Lua's loginCallback as a failed
+        /// login. A valid result needs id, name and picture; picture.data.url is optional.
         /// </summary>
         private void DisplayUserName(Facebook.Unity.IResult result) {
             if (result == null) {
                 LogOut();
+                getLuaFunciton("HideLoading").Call();
+                getLuaFunciton("loginCallback").Call(new object[] { "Null Response", string.Empty, null });
                 return;
             }
             if (result.Error != null) {
                 LogOut();
+                getLuaFunciton("HideLoading").Call();
+                getLuaFunciton("loginCallback").Call(new object[] { result.ToString(), string.Empty, null });
                 return; 
             }
             getLuaFunciton("HideLoading").Call();

@@ -17,6 +17,7 @@ namespace LuaFramework {
         private int totalCount;
         private int doneCount;
         private int indicatorStep = 1;
+        private bool updateFailed;
 
         private static Dictionary<string, int> df;
 
@@ -135,7 +136,7 @@ namespace LuaFramework {
             if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
                 yield return StartCoroutine(UnzipWithPath(resPath + "StreamingAssets.zip", dataPath, null));
                 File.Delete(dataPath + "StreamingAssets.zip");
-            } else {
+            } else if (Application.platform != RuntimePlatform.Android) {
                 ZipUtil.Unzip(resPath + "StreamingAssets.zip", Util.DataPath);
                 MyLogView.AddLog("copy zip end");
             }
@@ -151,7 +152,7 @@ namespace LuaFramework {
             AddEvent("EVENT_Unzip", 2, "EVENT_Unzip_end");
             //释放完成，开始启动更新资源
             msg = "解包完成!!!";
-            File.Create(Util.DataPath + AppConst.unzipOverFile);
+            File.Create(Util.DataPath + AppConst.unzipOverFile).Close();
             facade.SendMessageCommand("UpdateMessage", msg);
             yield return new WaitForSeconds(0.1f);
             msg = string.Empty;
@@ -246,11 +247,11 @@ namespace LuaFramework {
             }
 
             //read current client version info
-            string currVersion = File.ReadAllText(Util.DataPath + "version.txt");
+            string currVersion = File.ReadAllText(Util.DataPath + "version.txt").Trim();
             List<string> updateList = new List<string>();
 
             //find newer version to update
-            string[] versionList = www.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] versionList = www.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             for (int i = versionList.Length - 1; i >= 0; --i) {
                 string version = versionList[i];
                 if (string.IsNullOrEmpty(version))
@@ -271,6 +272,8 @@ namespace LuaFramework {
             foreach (string nextVersion in updateList) {
                 AddEvent("EVENT_Upgrade", 1, "EVENT_Upgrade_start");
                 yield return UpdateToVersion(currVersion, nextVersion);
+                if (updateFailed)
+                    yield break;
                 currVersion = nextVersion;
 
                 AddEvent("EVENT_Upgrade", 2, "EVENT_Upgrade_end");
@@ -286,6 +289,7 @@ namespace LuaFramework {
             string patchFile = string.Format("{0}-{1}.zip", prevVersion, currVersion);
             string patchUrl = string.Format("{0}/patch/{1}/{2}", AppConst.PatchServerUrl, GetPlatform(), patchFile);
             launcher.LogDetail("downloading patch file ...",true);
+            updateFailed = true;
             WWW www = new WWW(patchUrl);
             yield return www;
             if (www.error != null) {
@@ -294,7 +298,7 @@ namespace LuaFramework {
             }
 
             //copy www to local file
-            patchFile = Application.temporaryCachePath + "/" + patchFile;
+            patchFile = Application.temporaryCachePath + "/" + Path.GetFileName(patchFile);
             if (File.Exists(patchFile))
                 File.Delete(patchFile);
             FileStream pathWriter = File.Create(patchFile);
@@ -331,13 +335,13 @@ namespace LuaFramework {
                 fileName = fileName.Replace('/', Path.DirectorySeparatorChar);
                 string[] tokens = fileName.Split('|');
                 string oper = tokens[0].Trim();
-                if (oper == "del") {
+                if (oper == "del" && InDataPath(tokens[1])) {
                     string prevVersionFile = Util.DataPath + tokens[1].Trim();
                     launcher.LogDetail("[del] " + tokens[1].Trim(),false);
                     FileInfo fileInfo = new FileInfo(prevVersionFile);
                     if (fileInfo.Exists)
                         fileInfo.Delete();
-                } else if (oper == "new") {
+                } else if (oper == "new" && InDataPath(tokens[1])) {
                     string relativePath = tokens[1].Trim();
                     string currVersionFile = Util.DataPath + relativePath;
                     DirectoryInfo parentDir = new FileInfo(currVersionFile).Directory;
@@ -348,7 +352,7 @@ namespace LuaFramework {
                         fileInfo.Delete();
                     launcher.LogDetail("[copy] " + relativePath,false);
                     File.Copy(patchRoot + "/" + relativePath, currVersionFile);
-                } else if (oper == "mod") {
+                } else if (oper == "mod" && InDataPath(tokens[1])) {
                     string relativePath = tokens[1].Trim();
                     string prevVersionFile = Util.DataPath + relativePath;
                     string deltaFile = patchRoot + "/" + relativePath + ".delta";
@@ -366,6 +370,13 @@ namespace LuaFramework {
 
             Directory.Delete(patchRoot, true);
             Directory.Delete(deltaRoot, true);
+            updateFailed = false;
+        }
+
+        // A manifest path names a file inside the data folder; one that leads out of it is a corrupted line.
+        static bool InDataPath(string relativePath) {
+            string root = Path.GetFullPath(Util.DataPath);
+            return Path.GetFullPath(root + relativePath.Trim()).StartsWith(root);
         }
 
         void OnUpdateFailed(string file) {
