@@ -197,9 +197,10 @@ public class Block : MonoBehaviour
             Vector3 pos = _newbieEffectPrefab.transform.localPosition;
             Sequence sequence = DOTween.Sequence();
             // The loop runs forever, and every 2*time seconds it starts a nudge out and back of
-            // 0.07 toward the target. It checks the arrow still exists, because StopNewbieEffect
-            // can destroy it while the loop keeps going.
+            // 0.07 toward the target. It is linked to the arrow, so it ends when StopNewbieEffect or
+            // the tile's removal destroys the arrow.
             sequence.SetLoops(-1);
+            sequence.SetLink(_newbieEffectPrefab);
             sequence.AppendCallback(
                 () =>
                 {
@@ -261,6 +262,7 @@ public class Block : MonoBehaviour
 
             Sequence moveSequence = DOTween.Sequence();
             moveSequence.SetLoops(-1);
+            moveSequence.SetLink(_newbieEffectPrefab);
             moveSequence.AppendInterval(2);
             moveSequence.AppendCallback(
                 () =>

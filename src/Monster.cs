@@ -160,10 +160,11 @@ public class Monster : MonoBehaviour
 		
 		bulletEffect.SetActive(true);
 		bulletEffect.transform.localPosition = bulletPosition;
-		// DOKill does not touch the separate sequence below, so an earlier hide callback for this
-		// effect can still fire early.
+		// The hide sequence targets the effect's transform, so DOKill drops an earlier hide of this
+		// effect.
 		bulletEffect.transform.DOKill(false);
 		Sequence sequence = DOTween.Sequence();
+		sequence.SetTarget(bulletEffect.transform);
 		sequence.AppendInterval(0.7f);
 		sequence.AppendCallback(() =>
 		                        {
@@ -229,7 +230,7 @@ public class Monster : MonoBehaviour
 			_bloodBar.updatePercent(per);
 		}
 		// Score beyond _hp carries over: 150 against _hp 100 leaves 50 for the next monster.
-		if (_hp <= _logicInstance._totalScore)
+		if (!_isDead && _hp <= _logicInstance._totalScore)
 		{
 			_logicInstance._totalScore = _logicInstance._totalScore-_hp;
 			Dead();

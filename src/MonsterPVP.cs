@@ -37,6 +37,7 @@ class MonsterPVP : MonoBehaviour
 		bulletEffect.transform.localPosition = bulletPosition;
 		bulletEffect.transform.DOKill(false);
 		Sequence sequence = DOTween.Sequence();
+		sequence.SetTarget(bulletEffect.transform);
 		sequence.AppendInterval(0.7f);
 		sequence.AppendCallback(() =>
 		                        {

@@ -88,7 +88,7 @@ public class Monsterbullet2 : MonoBehaviour
 
 		//角度变化  angleSpeed*time
 		float mz = -angle + angleSpeed*time;
-		transform.eulerAngles = new Vector3(0,0,-mz);
+		transform.eulerAngles = new Vector3(mz,transform.eulerAngles.y,transform.eulerAngles.z);
 		
 	}
 	

@@ -298,16 +298,15 @@ public class NewbieGuide
 		Block stopBlock = _logic.GetBlockWithPos(stopPos);
 		if (startBlock != null)
 		{
-			startBlock.PlayGuideEffect(stopBlock.pos);
+			startBlock.PlayGuideEffect(stopPos);
 		}
 		if (stopBlock != null)
 		{
-			stopBlock.PlayGuideEffect(startBlock.pos);
+			stopBlock.PlayGuideEffect(startPos);
 		}
 
-		// Both blocks are used here without a null check.
-		Vector3 startPoint = _logic.TripleGamePointToUIPoint(startBlock.transform.position);
-		Vector3 stopPoint = _logic.TripleGamePointToUIPoint(stopBlock.transform.position);
+		Vector3 startPoint = startBlock == null ? Vector3.zero : _logic.TripleGamePointToUIPoint(startBlock.transform.position);
+		Vector3 stopPoint = stopBlock == null ? Vector3.zero : _logic.TripleGamePointToUIPoint(stopBlock.transform.position);
 
 		_tripleUI.RefreshGuideMask(true);
 		for (int i = 0; i < _newbieConfig[_curGuide].maskList.Count; ++i)

@@ -72,8 +72,7 @@ public class Plot : MonoBehaviour
 		_prey = Instantiate(Resources.Load("prefabs/guai1/guai1")) as GameObject;
 		_prey.transform.SetParent(_blockBoard.transform);
 		_prey.transform.localPosition = new Vector3(1.013f, 3.03f, -0.073f);
-		// This is an all-zero quaternion, not the identity.
-		_prey.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+		_prey.transform.localRotation = Quaternion.identity;
 		_prey.transform.localScale = new Vector3(0.85f, 0.85f, 0.85f);
 		_prey.transform.GetComponent<Animation>().Play("stand");
 		RoleController roleController = (RoleController)_prey.GetComponent("RoleController");

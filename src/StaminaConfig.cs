@@ -8,7 +8,7 @@ public class Stamina
 
 	class StaminaConfig
 	{
-		int min;
+		public int min;
 		int max;
 		int rate = 1;
 		string content = string.Empty;
@@ -75,9 +75,9 @@ public class Stamina
 
 	public void AddConfig(int min, int max, int rate, string content)
 	{
-		// Only the new range's two endpoints are tested against existing ranges, and a rejected
-		// range is dropped without notice.
-		if (CheckConfigContain(min) || CheckConfigContain(max))
+		// A range that holds an existing range's start, or whose endpoints lie in one, overlaps it;
+		// a rejected range is dropped without notice.
+		if (CheckConfigContain(min) || CheckConfigContain(max) || list.Exists(c => c.min >= min && c.min <= max))
 			return;
 
 		StaminaConfig config = new StaminaConfig(min, max, rate, content);

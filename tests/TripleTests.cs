@@ -178,9 +178,11 @@ public class TripleTests {
         Assert.Equal("aida", monster.GetComponent<Animation>().current);
         Assert.Equal(new[] { "stand" }, monster.GetComponent<Animation>().queued);
 
-        logic._totalScore = 130;
+        // A second hit in the frame of its death takes no more score and makes no second death.
+        logic._totalScore = 230;
         monster.Attacked(Vector3.zero);
-        Assert.Equal(30, logic._totalScore);
+        monster.Attacked(Vector3.zero);
+        Assert.Equal(130, logic._totalScore);
         Assert.True(logic.CheckMonsterBoxOpen());
         Assert.True(Active("BoxLayer"));
         Assert.Equal("1/10", Get<Text>("TopLeft/MonsterCount/txtNum").text);
@@ -305,6 +307,11 @@ public class TripleTests {
         Assert.Equal(4, masks.Length);
         Near(At(logic, 1, 1).transform.position, masks[0].position);
         Assert.NotNull(At(logic, 3, 1).transform.Find("GuideEffect(Clone)"));
+        // With no block in the step's second cell, the first cell and the other masks still show.
+        guide.StopGuideEffect();
+        logic.SetData(At(logic, 3, 2), 0);
+        guide.PlayGuide();
+        Assert.Equal(3, Kids(ui.Find("GuideMask")).Count(t => t.name == "TripleGuideMask(Clone)" && t.gameObject.activeSelf));
 
         guide.NextStep();
         Assert.Equal(2, guide.GetCurGuide);

@@ -74,6 +74,7 @@ namespace DG.Tweening {
 
     public abstract class Tween {
         internal object target;
+        internal UnityEngine.GameObject link;
         internal float duration, delay, elapsed;
         internal int loops = 1;
         internal LoopType loopType;
@@ -101,7 +102,7 @@ namespace DG.Tweening {
             if (!active || done) {
                 return;
             }
-            if (target is UnityEngine.Object o && o == null) {
+            if ((target is UnityEngine.Object o && o == null) || (link is UnityEngine.Object l && l == null)) {
                 active = false;
                 return;
             }

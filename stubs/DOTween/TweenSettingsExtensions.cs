@@ -28,6 +28,12 @@ namespace DG.Tweening {
             return t;
         }
 
+        // The tween is killed once the linked object is destroyed.
+        public static T SetLink<T>(this T t, UnityEngine.GameObject gameObject) where T : Tween {
+            t.link = gameObject;
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween {
             t.onComplete = action;
             return t;
