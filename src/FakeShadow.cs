@@ -64,6 +64,7 @@ public class FakeShadow : MonoBehaviour {
 		    pTex.Apply();
 		    RenderTexture.active = null;
 		    File.WriteAllBytes(Application.streamingAssetsPath + "/11.png", pTex.EncodeToPNG());
+		    Destroy(pTex);
 		}
 	}
 
@@ -78,8 +79,11 @@ public class FakeShadow : MonoBehaviour {
 		// both bounds.
 		Vector3 v3MaxInLightViewSpace = -Vector3.one * 500000.0f;
 		Vector3 v3MinInLightViewSpace =  Vector3.one * 500000.0f;
-		// With an empty list the bounds stay inverted, v3Len.z comes out as -1000000 and the far
-		// plane goes strongly negative.
+		// With no characters there are no bounds; the light camera keeps its last far plane.
+		if (CharactorList.Count == 0)
+		{
+			return;
+		}
 		for(int i = 0; i < CharactorList.Count; ++i)
 		{
 			

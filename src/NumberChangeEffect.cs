@@ -24,6 +24,8 @@ class NumberChangeEffect : MonoBehaviour
 		// Stops a running count; number keeps its partial value, so the next count starts from
 		// there.
 		content.DOKill (false);
+		// A running shake is completed, so the next one starts from the rest scale.
+		content.transform.DOKill (true);
 
 		int value = Convert.ToInt32 (str);
 		int change = value - number;

@@ -55,6 +55,8 @@ class RedPointAnimation : MonoBehaviour
         // Loops forever, waiting delay seconds per loop. The bounce tweens are not inside the
         // sequence, so a loop lasts only delay while the double bounce takes 1.2 s.
         seq.SetLoops(-1);
+        // Ends with the dot, which OnDestroy removes.
+        seq.SetLink(aniObj);
         seq.AppendInterval(delay);
         seq.AppendCallback(() =>
         {

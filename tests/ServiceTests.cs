@@ -250,10 +250,13 @@ public class ServiceTests {
         Assert.Equal(4, c.sprite.texture.width);
         Assert.Same(Resources.Load<GameObject>("prefabs/ResRef/role_008").GetComponent<SpriteRenderer>().sprite, male.sprite);
 
-        // A failed download can be asked again.
+        // A failed download, or one asked while the loader is inactive, can be asked again.
         Play.Lua.DoString(show + $"ui.DownloadImage('{Base}/b.png', 'b', true)");
         Play.Until(() => false, 0.5);
         served["/b.png"] = Png(2, 2);
+        loader.gameObject.SetActive(false);
+        loader.SetAsyncImage(Base + "/b.png", "b", true);
+        loader.gameObject.SetActive(true);
         Play.Lua.DoString(show + $"ui.DownloadImage('{Base}/b.png', 'b', true)");
         Assert.True(Play.Until(() => b.sprite != null));
     }
@@ -275,9 +278,13 @@ public class ServiceTests {
         Assert.True(Play.Until(() => gif.GetComponent<UniGifPlayer>()?.frames.Count == 2 && gif.texture != null));
         Assert.Equal(Gif, File.ReadAllBytes(loader.getFileName(Base + "/n.gif")));
 
+        // A cached GIF leaves the other downloads running.
         served.Clear();
+        served["/m.png"] = Png(2, 2);
+        RawImage more = Raw("more");
+        loader.SetAsyncImageCommon(Base + "/m.png", "more");
         loader.SetAsyncImageCommon(Base + "/n.gif", "cached");
-        Assert.True(Play.Until(() => cached.texture != null));
+        Assert.True(Play.Until(() => cached.texture != null && more.texture != null));
         Assert.Equal(2, cached.GetComponent<UniGifPlayer>().frames.Count);
     }
 

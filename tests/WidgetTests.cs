@@ -231,9 +231,9 @@ public class WidgetTests {
         Assert.Equal(0.6f, lowScale, 2);
 
         UnityEngine.Object.Destroy(anim);
-        Engine.Step(1 / 60f);
-        Engine.Step(1 / 60f);
+        Play.Frames(1f);
         Assert.True(point == null && dot != null);
+        Assert.Equal(0, DG.Tweening.DOTween.KillAll());
     }
 
     [Fact]

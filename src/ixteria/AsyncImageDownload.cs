@@ -16,6 +16,8 @@ namespace ixteria {
         public GameObject listParent;
 
         private Dictionary<string, string> dicUrl = new Dictionary<string, string>();
+        // The GIF each player plays, so a new GIF for that image stops only its earlier one.
+        private Dictionary<UniGifPlayer, Coroutine> gifCoroutines = new Dictionary<UniGifPlayer, Coroutine>();
         public Texture2D maskTexture;
         private Sprite spriteMale = null;
         private Sprite spriteFemale = null;
@@ -60,9 +62,10 @@ namespace ixteria {
 
             if (!System.IO.File.Exists(getFileName(url)))
             {
-                // Dropped while the same URL downloads. When that download finishes, only the icon
-                // named in the first request is set.
-                if (dicUrl.ContainsKey(url.GetHashCode().ToString()))
+                // Dropped while the same URL downloads, or while this object is inactive and no
+                // coroutine can start. When that download finishes, only the icon named in the
+                // first request is set.
+                if (dicUrl.ContainsKey(url.GetHashCode().ToString()) || !gameObject.activeInHierarchy)
                 {
                     return;
                 }
@@ -249,10 +252,10 @@ namespace ixteria {
                         UniGifPlayer gifPlayer = GetUniGifPlayer(targetImage);
                         if (gifPlayer != null)
                         {
-                            // Stops every coroutine on the network manager, not only earlier GIF
-                            // playback, before this GIF starts.
-                            LuaFramework.LuaHelper.GetNetManager().StopAllCoroutines();
-                            LuaFramework.LuaHelper.GetNetManager().StartCoroutine(gifPlayer.SetGifBytesCoroutine(data, true));
+                            // Stops this image's earlier GIF playback before this GIF starts.
+                            if (gifCoroutines.ContainsKey(gifPlayer))
+                                LuaFramework.LuaHelper.GetNetManager().StopCoroutine(gifCoroutines[gifPlayer]);
+                            gifCoroutines[gifPlayer] = LuaFramework.LuaHelper.GetNetManager().StartCoroutine(gifPlayer.SetGifBytesCoroutine(data, true));
                         }
                     }
                     else
@@ -290,8 +293,9 @@ namespace ixteria {
                 UniGifPlayer gifPlayer = GetUniGifPlayer(targetImage);
                 if (gifPlayer != null)
                 {
-                    LuaFramework.LuaHelper.GetNetManager().StopAllCoroutines();
-                    LuaFramework.LuaHelper.GetNetManager().StartCoroutine(gifPlayer.SetGifFromUrlCoroutine(filePath, true));
+                    if (gifCoroutines.ContainsKey(gifPlayer))
+                        LuaFramework.LuaHelper.GetNetManager().StopCoroutine(gifCoroutines[gifPlayer]);
+                    gifCoroutines[gifPlayer] = LuaFramework.LuaHelper.GetNetManager().StartCoroutine(gifPlayer.SetGifFromUrlCoroutine(filePath, true));
                 }
             }
             else

@@ -42,7 +42,8 @@ namespace ixteria
 
             if (!System.IO.File.Exists(getFileName(url)))
             {
-                if (dicUrl.ContainsKey(url.GetHashCode().ToString()))
+                // Also dropped while this object is inactive, as no coroutine can start then.
+                if (dicUrl.ContainsKey(url.GetHashCode().ToString()) || !gameObject.activeInHierarchy)
                 {
                     return;
                 }

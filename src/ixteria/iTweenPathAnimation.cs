@@ -43,8 +43,7 @@ namespace ixteria{
 
 	    // Update is called once per frame
 	    void Update () {
-		    // Only exactly -1 turns refresh off; 0 or other negatives rerun every frame.
-		    if (editRefreshInterval != -1) {
+		    if (editRefreshInterval > 0) {
 			    editDuringTime += Time.deltaTime;
 			    if (editDuringTime >= editRefreshInterval) {
 				    editDuringTime = 0;

@@ -31,6 +31,7 @@ namespace UnityEngine {
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.owner == this);
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
         public void Invoke(string method, float time) => Engine.AddInvoke(this, method, time, -1f);
         public void InvokeRepeating(string method, float time, float repeatRate) => Engine.AddInvoke(this, method, time, repeatRate);
         public void CancelInvoke(string method) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == method);
