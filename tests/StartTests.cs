@@ -61,7 +61,7 @@ public class StartTests {
         Play.Reset();
         Application.persistentDataPath = data;
         AppConst.PatchServerUrl = Play.Serve();
-        if (!Play.Start()) throw new System.Exception(string.Join("\n", MyLogView.lines) + "\nMSG " + Msg);
+        Assert.True(Play.Start());
         Assert.False(Play.Logged("copy zip end"));
         Assert.True(Play.Logged("热更新检测并且更新完成 currVersion1.0.0"));
 
