@@ -26,12 +26,11 @@ public class EventTriger : MonoBehaviour {
     void FixedUpdate()
     {
         string action = actionObj.name;
-        int temp = 0;
+        int actionId = 0;
         //判断是否有新消息
-        bool isAction = int.TryParse(action, out temp);
+        bool isAction = int.TryParse(action, out actionId);
         if (isAction)
         {
-            int actionId = int.Parse(action);
             if (actionId == 0)
             {
                 return;

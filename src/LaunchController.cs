@@ -70,7 +70,7 @@ public class LaunchController : MonoBehaviour, IView {
 		if (progMsg.gameObject.activeInHierarchy == false)
 			progMsg.gameObject.SetActive(true);
 		
-		float loadednum=(float)curr_val/(float)_max_val*100;
+		float loadednum=(float)curr_val/_max_val*100;
 		int num=(int)loadednum;
 		progMsg.text = string.Format("{0}% {1}", num,getShowDes());
 		

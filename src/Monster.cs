@@ -222,7 +222,7 @@ public class Monster : MonoBehaviour
 		{
 			// Fraction of health taken away, capped at 1: a total score of 150 against _hp 100
 			// shows a full bar.
-			float per = (float)_logicInstance._totalScore/(float)_hp;
+			float per = (float)_logicInstance._totalScore/_hp;
 			if (per > 1.0f)
 			{
 				per = 1.0f;

@@ -121,8 +121,7 @@ public class Monsterbullet : MonoBehaviour
 		// result stays within -90 to 90.
 		angle = 0f;
 		// Degrees from the y axis toward x: a vector of (1, 1) gives 45.
-		float returnAngle = Mathf.Atan(b.x/b.y)*57.29578f + angle;
-		return returnAngle;
+		return Mathf.Atan(b.x/b.y)*Mathf.Rad2Deg + angle;
 
 	}
 

@@ -29,8 +29,7 @@ public class Monsterbullet2 : MonoBehaviour
 		float distance = Vector3.Distance(transform.position, target.transform.position);
 		//飞行总时间
 		float t = distance/speed;
-		float t1,t2;
-		t1 = t2 = t/2;
+		float t1 = t/2;
 		// The vertical speed is chosen so the bullet peaks halfway: with distance 3.6, t is 2, t1
 		// is 1 and verticalSpeed is 8.8.
 		verticalSpeed = g*t1;

@@ -38,8 +38,8 @@ public class Plot : MonoBehaviour
 
 		// Waits time seconds before firing; the prey is checked only then, so a prey removed
 		// during the delay gets no bullet.
-		TweenSettingsExtensions.OnComplete(TweenSettingsExtensions.SetDelay(DOTween.Sequence(), time), () =>
-		                                                                                              {
+		DOTween.Sequence().SetDelay(time).OnComplete(() =>
+		                                             {
 
 			if (null != _prey)
 			{
@@ -62,8 +62,7 @@ public class Plot : MonoBehaviour
 	{
 		if (null != _prey)
 		{
-			GameObject obj = _prey;
-			Destroy(obj);
+			Destroy(_prey);
 			_prey = null;
 		}
 

@@ -92,7 +92,7 @@ public class RoleController : MonoBehaviour
 		}
 		BloodBar m_BloodBar = (BloodBar)bloodBar.GetComponent("BloodBar");
 		// The bar fills as the score nears nextBoxScore: 30 of 60 shows half.
-		float fPercent = (float)_logic._totalScore/(float)_logic.nextBoxScore;
+		float fPercent = (float)_logic._totalScore/_logic.nextBoxScore;
 		if (fPercent >= 1)
 		{			
 			
@@ -108,7 +108,7 @@ public class RoleController : MonoBehaviour
 	{
 		BloodBar m_BloodBar = (BloodBar)bloodBar.GetComponent("BloodBar");
 		// No cap here, unlike damage, so the percent can go above 1.
-		float fPercent = (float)_logic._totalScore/(float)_logic.nextBoxScore;
+		float fPercent = (float)_logic._totalScore/_logic.nextBoxScore;
 		m_BloodBar.updatePercent (fPercent);
 	}
 	

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine.Video;
 using UnityEngine;
 
 public class Stamina

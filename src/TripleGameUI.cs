@@ -1150,7 +1150,7 @@ public class TripleGameUI : MonoBehaviour {
 			_missileProgress.gameObject.SetActive(false);
 			_missileProgress.fillAmount = 0f;
 			_missileLight.gameObject.SetActive(false);
-			(BoomBullet.GetInstance() as BoomBullet).AddBoom();
+			BoomBullet.GetInstance().AddBoom();
 		});
 	}
 

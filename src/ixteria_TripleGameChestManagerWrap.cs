@@ -20,53 +20,47 @@ public class ixteria_TripleGameChestManagerWrap
 	[LuaInterface.MonoPInvokeCallback(typeof(LuaInterface.LuaCSFunction))]
 	private static int _Createixteria_TripleGameChestManager(IntPtr L)
 	{
-		int result;
 		try
 		{
-			int num = LuaInterface.LuaDLL.lua_gettop(L);
 			// New only accepts an empty stack. Any argument is refused rather than ignored.
-			if (num == 0)
+			if (LuaInterface.LuaDLL.lua_gettop(L) == 0)
 			{
 				ixteria.TripleGameChestManager o = new ixteria.TripleGameChestManager();
 				LuaInterface.ToLua.PushObject(L, o);
-				result = 1;
+				return 1;
 			}
 			else
 			{
-				result = LuaInterface.LuaDLL.luaL_throw(L, "invalid arguments to ctor method: ixteria.TripleGameChestManager.New");
+				return LuaInterface.LuaDLL.luaL_throw(L, "invalid arguments to ctor method: ixteria.TripleGameChestManager.New");
 			}
 		}
 		catch (Exception e)
 		{
 			// A C# exception must not unwind through native Lua frames, so it is turned into a Lua
 			// error here.
-			result = LuaInterface.LuaDLL.toluaL_exception(L, e, null);
+			return LuaInterface.LuaDLL.toluaL_exception(L, e, null);
 		}
-		return result;
 	}
 
 	[LuaInterface.MonoPInvokeCallback(typeof(LuaInterface.LuaCSFunction))]
 	private static int removeChest(IntPtr L)
 	{
-		int result;
 		try
 		{
 			// Static call with no receiver, so Lua must pass nothing, not even the instance.
 			LuaInterface.ToLua.CheckArgsCount(L, 0);
 			ixteria.TripleGameChestManager.removeChest();
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaInterface.LuaDLL.toluaL_exception(L, e, null);
+			return LuaInterface.LuaDLL.toluaL_exception(L, e, null);
 		}
-		return result;
 	}
 
 	[LuaInterface.MonoPInvokeCallback(typeof(LuaInterface.LuaCSFunction))]
 	private static int chestEventOver(IntPtr L)
 	{
-		int result;
 		try
 		{
 			LuaInterface.ToLua.CheckArgsCount(L, 1);
@@ -74,13 +68,12 @@ public class ixteria_TripleGameChestManagerWrap
 			bool flag = LuaInterface.LuaDLL.luaL_checkboolean(L, 1);
 			ixteria.TripleGameChestManager.chestEventOver(flag);
 			// Zero means nothing is pushed back, so Lua gets no values.
-			result = 0;
+			return 0;
 		}
 		catch (Exception e)
 		{
-			result = LuaInterface.LuaDLL.toluaL_exception(L, e, null);
+			return LuaInterface.LuaDLL.toluaL_exception(L, e, null);
 		}
-		return result;
 	}
 
 	[LuaInterface.MonoPInvokeCallback(typeof(LuaInterface.LuaCSFunction))]

@@ -19,25 +19,22 @@ public class ixteria_UITouchDetectWrap
 	[LuaInterface.MonoPInvokeCallback(typeof(LuaInterface.LuaCSFunction))]
 	private static int isTouchOnUI(IntPtr L)
 	{
-		int result;
 		try
 		{
 			LuaInterface.ToLua.CheckArgsCount(L, 0);
 			bool value = ixteria.UITouchDetect.isTouchOnUI();
 			LuaInterface.LuaDLL.lua_pushboolean(L, value);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaInterface.LuaDLL.toluaL_exception(L, e, null);
+			return LuaInterface.LuaDLL.toluaL_exception(L, e, null);
 		}
-		return result;
 	}
 
 	[LuaInterface.MonoPInvokeCallback(typeof(LuaInterface.LuaCSFunction))]
 	private static int op_Equality(IntPtr L)
 	{
-		int result;
 		try
 		{
 			LuaInterface.ToLua.CheckArgsCount(L, 2);
@@ -48,13 +45,12 @@ public class ixteria_UITouchDetectWrap
 			// This uses Unity's overloaded equality, so a destroyed object compares equal to null.
 			bool value = lhs == rhs;
 			LuaInterface.LuaDLL.lua_pushboolean(L, value);
-			result = 1;
+			return 1;
 		}
 		catch (Exception e)
 		{
-			result = LuaInterface.LuaDLL.toluaL_exception(L, e, null);
+			return LuaInterface.LuaDLL.toluaL_exception(L, e, null);
 		}
-		return result;
 	}
 
 	[LuaInterface.MonoPInvokeCallback(typeof(LuaInterface.LuaCSFunction))]

@@ -441,13 +441,13 @@ namespace LuaFramework {
             }
             getLuaFunciton("HideLoading").Call();
             MyLogView.AddLog ("DisplayUserName" + result.ToString ());
-            var p_data = ((System.Collections.Generic.IDictionary<string,object>)result.ResultDictionary)["picture"] as System.Collections.Generic.Dictionary<string,object>;
+            var p_data = result.ResultDictionary["picture"] as System.Collections.Generic.Dictionary<string,object>;
             string picUrl = string.Empty;
             if(p_data.ContainsKey("data")){
                 var pdate = p_data["data"]as System.Collections.Generic.Dictionary<string,object>;
                 picUrl = pdate["url"].ToString();
             }
-            uInfo.setInfo(((System.Collections.Generic.IDictionary<string,object>)result.ResultDictionary)["id"].ToString(),((System.Collections.Generic.IDictionary<string,object>)result.ResultDictionary)["name"].ToString(),picUrl);
+            uInfo.setInfo(result.ResultDictionary["id"].ToString(),result.ResultDictionary["name"].ToString(),picUrl);
             getLuaFunciton("loginCallback").Call(new object[]{string.Empty, string.Empty, uInfo.fid,uInfo.name,uInfo.icon});
         
         }

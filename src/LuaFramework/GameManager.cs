@@ -38,7 +38,6 @@ namespace LuaFramework {
             TaggedGameObjects.StoreTaggedObjects();
             GameObject launch = TaggedGameObjects.FindGameObjectWithTag("launch");
             launcher = launch.GetComponent<LaunchController>();
-            string path = Application.version;
             Init();
             if (GameObject.Find("Canvas/logInfo") != null) {
                 GameObject.Find("Canvas/logInfo").GetComponent<Text>().text = Application.version + "." + Convert.ToInt32(true) + "." + Convert.ToInt32(true) + "." + Convert.ToInt32(true);
@@ -538,8 +537,7 @@ namespace LuaFramework {
         static private void UnzipFile(ZipEntry zip, ZipInputStream zipInStream, string dirPath) {
             try {
                 if (!string.IsNullOrEmpty(zip.Name)) {
-                    string temp = dirPath;
-                    temp = temp + "/" + zip.Name;
+                    string temp = dirPath + "/" + zip.Name;
                     if (IsDirectory(temp)) {
                         MyLogView.AddLog("Create  file paht " + temp);
                         if (!Directory.Exists(temp))

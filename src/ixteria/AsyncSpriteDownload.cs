@@ -27,8 +27,6 @@ namespace ixteria
 
         void Start()
         {
-            string s = gameObject.name;
-
         }
 
 

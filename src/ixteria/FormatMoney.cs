@@ -15,8 +15,7 @@ namespace ixteria
 		public static string convert(object input)
 		{
 			//转换成标准金钱模式的数值
-			string money = string.Format("{0:N0}",input);
-			return money;
+			return string.Format("{0:N0}",input);
 		}
 		
 		public static int recover(string input)
@@ -24,8 +23,7 @@ namespace ixteria
 			// Only commas are removed, so text grouped with other separators or holding decimals
 			// makes int.Parse throw.
 			input = input.Replace(",",string.Empty);
-			int vale = int.Parse(input);
-			return vale;
+			return int.Parse(input);
 		}
 	}
 }

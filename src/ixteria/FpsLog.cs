@@ -20,7 +20,7 @@ namespace ixteria
 			// Averages over at least one second of unscaled time, e.g. 58 frames in 1.02 s gives
 			// about 56.9.
 			if (Time.realtimeSinceStartup - m_LastUpdateShowTime >= m_UpdateShowDeltaTime) {
-				m_FPS = (float)m_FrameUpdate / (Time.realtimeSinceStartup - m_LastUpdateShowTime);
+				m_FPS = m_FrameUpdate / (Time.realtimeSinceStartup - m_LastUpdateShowTime);
 
 				m_FrameUpdate = 0;
 				m_LastUpdateShowTime = Time.realtimeSinceStartup;

@@ -137,13 +137,11 @@ namespace ixteria
         }
         private static double ConvertDateTimeInt(System.DateTime time)
         {
-            double intResult = 0;
             // The epoch is converted to local time so that subtracting it from local DateTime.Now
             // counts seconds since the Unix epoch.
             System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
             // The int cast drops the fraction, so 12.9 seconds becomes 12.
-            intResult = (int)(time - startTime).TotalSeconds;
-            return intResult;
+            return (int)(time - startTime).TotalSeconds;
         }
  
     }
