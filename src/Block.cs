@@ -823,12 +823,12 @@ public class Block : MonoBehaviour
                     Destroy(gameObject);
                     return;
                 }
-                EliminateBullet n = eliminateBullet.GetComponent<EliminateBullet>();
-                if (n == null)
+                EliminateBullet bullet = eliminateBullet.GetComponent<EliminateBullet>();
+                if (bullet == null)
                 {
-                    n = eliminateBullet.AddComponent<EliminateBullet>();
+                    bullet = eliminateBullet.AddComponent<EliminateBullet>();
                 }
-                n.Init(
+                bullet.Init(
                     new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, -0.2f),
                     Quaternion.Euler(0, 0, 0),
                     new Vector3(1, 1, 1),

@@ -47,7 +47,7 @@ public class ExportIsland : MonoBehaviour
         // The freshly pushed empty table is turned into a reference and wrapped; the same pattern
         // is used for every nested table.
         _lua.LuaCreateTable(0, 0);
-        LuaTable T = new LuaTable(_lua.ToLuaRef(),_lua );
+        LuaTable islandTable = new LuaTable(_lua.ToLuaRef(),_lua );
 
         for (int index = 0; index < islands.Length; index++)
         {
@@ -57,7 +57,7 @@ public class ExportIsland : MonoBehaviour
 
             node["owner"] = DumpIsland(_lua, GetCastleType, island.owner);
             // Islands with the same name overwrite earlier entries.
-            T[island.name] = node;
+            islandTable[island.name] = node;
         }
 
         // The parent folder is created so File.Open does not fail on a missing directory.
@@ -75,7 +75,7 @@ public class ExportIsland : MonoBehaviour
 		defaults[ "indent" ] = 4;
 		LuaFunction pformat = pprint[  "pformat" ] as LuaFunction;
 
-        byte[] bytes =  Encoding.UTF8.GetBytes( pformat.Call( T )[0] as string   );
+        byte[] bytes =  Encoding.UTF8.GetBytes( pformat.Call( islandTable )[0] as string   );
 
         // The header turns the file into a Lua chunk that returns the table when required.
         byte[] head = Encoding.UTF8.GetBytes("-- This file was auto generated, DON`T EDIT!\n--\n\nreturn ");

@@ -8,8 +8,8 @@ using System.IO;
 public class FakeShadow : MonoBehaviour {
 	Matrix4x4 m_projMatrix;
 	RenderTexture shadowTexture;
-	Camera camera1 ;
-	Camera camera ;
+	Camera lightCamera ;
+	Camera realCamera ;
 	Shader depthShader ;
 	Projector proj;
 	Matrix4x4 matVP;
@@ -18,28 +18,28 @@ public class FakeShadow : MonoBehaviour {
  	// Use this for initialization
 	void Start () {
 		depthShader = Shader.Find("depthShader");
-		camera = GameObject.Find("RealCamera").GetComponent<Camera>();
-		camera1 = GameObject.Find("LightCamera").GetComponent<Camera>();
+		realCamera = GameObject.Find("RealCamera").GetComponent<Camera>();
+		lightCamera = GameObject.Find("LightCamera").GetComponent<Camera>();
 		// Disabled so the light camera draws only when Update calls Render, which keeps the render
 		// and the matrix upload in step.
-		camera1.enabled = false;
+		lightCamera.enabled = false;
 
 		int res =  2048;
  		shadowTexture = new RenderTexture(res, res, 0,RenderTextureFormat.ARGB32);
 		shadowTexture.name = "shadowTexture" + GetInstanceID();
 		shadowTexture.isPowerOfTwo = true;
 		shadowTexture .hideFlags = HideFlags.DontSave;
-		camera1.targetTexture= shadowTexture;
+		lightCamera.targetTexture= shadowTexture;
 
 		proj = GameObject.Find("ShadowCreater").GetComponent<Projector>();
-		proj.nearClipPlane = camera.nearClipPlane;
- 		proj.farClipPlane = camera.farClipPlane;
- 		proj.fieldOfView = camera.fieldOfView;
+		proj.nearClipPlane = realCamera.nearClipPlane;
+ 		proj.farClipPlane = realCamera.farClipPlane;
+ 		proj.fieldOfView = realCamera.fieldOfView;
 
 
 		// The true flag builds the GPU matrix for rendering into a texture, matching the render
 		// texture the light camera writes to.
-		matVP = GL.GetGPUProjectionMatrix(camera1.projectionMatrix, true) * camera1.worldToCameraMatrix;
+		matVP = GL.GetGPUProjectionMatrix(lightCamera.projectionMatrix, true) * lightCamera.worldToCameraMatrix;
 		proj.material.SetMatrix("ShadowMatrix", matVP);
 	}
 
@@ -49,7 +49,7 @@ public class FakeShadow : MonoBehaviour {
 		proj.material.SetMatrix("ShadowMatrix", matVP);
 		// The matrix is set before the manual render so the projector and the shadow map use the
 		// same frame's light camera settings.
-		camera1.Render();
+		lightCamera.Render();
 		proj.material.SetTexture("_ShadowTex", shadowTexture);  
 
 		// Debug key: holding A reads the shadow map back every frame it is held and overwrites the
@@ -92,7 +92,7 @@ public class FakeShadow : MonoBehaviour {
 			}
 			// Only each character root's position counts toward the bounds, not its child
 			// transforms.
-			Vector3 v3P = camera1.worldToCameraMatrix.MultiplyPoint3x4(CharactorList[i].position);
+			Vector3 v3P = lightCamera.worldToCameraMatrix.MultiplyPoint3x4(CharactorList[i].position);
 			if(v3P.x > v3MaxInLightViewSpace.x)
 			{
 				v3MaxInLightViewSpace.x = v3P.x;
@@ -128,8 +128,8 @@ public class FakeShadow : MonoBehaviour {
 		
 		// Far plane equals the depth span of the characters plus 50; for example, depths from 3 to
 		// 13 give a far plane of 60.
-		camera1.farClipPlane = v3Len.z + 50;
-		matVP = GL.GetGPUProjectionMatrix(camera1.projectionMatrix, true) * camera1.worldToCameraMatrix;
+		lightCamera.farClipPlane = v3Len.z + 50;
+		matVP = GL.GetGPUProjectionMatrix(lightCamera.projectionMatrix, true) * lightCamera.worldToCameraMatrix;
 		
 	}
 	/// <summary>

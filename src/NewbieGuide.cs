@@ -413,8 +413,8 @@ public class NewbieGuide
 		StopGuideEffect();
 		// Lua advances the step; CheckGuide then reloads _curGuide from it before the next step is
 		// applied.
-		LuaTable registryLua = _luaMgr.CallFunction("require", "guide.guide")[0] as LuaTable;
-		(registryLua["nextStep"] as LuaFunction).Call();
+		LuaTable guideLua = _luaMgr.CallFunction("require", "guide.guide")[0] as LuaTable;
+		(guideLua["nextStep"] as LuaFunction).Call();
 
 		if (!CheckGuide())
 		{
@@ -426,8 +426,8 @@ public class NewbieGuide
 
 	public void ShowFacebookGuide()
 	{
-		LuaTable initLua = _luaMgr.CallFunction("require", "guide.guide")[0] as LuaTable;
-		(initLua["ShowFacebookDialog"] as LuaFunction).Call();
+		LuaTable guideLua = _luaMgr.CallFunction("require", "guide.guide")[0] as LuaTable;
+		(guideLua["ShowFacebookDialog"] as LuaFunction).Call();
 		LoadGuideStatus();
 	}
 }

@@ -35,15 +35,15 @@ class NumberChangeEffect : MonoBehaviour
 
         content.transform.DOShakeScale(time,new Vector3(0.3f, 0f, 0f), 20, 90f);
 
-		Sequence _et = DOTween.Sequence ();
-		_et.SetTarget (content);
-		_et.SetLoops (countChange);
-		_et.AppendInterval (time/countChange);
-		_et.AppendCallback(()=>{
+		Sequence sequence = DOTween.Sequence ();
+		sequence.SetTarget (content);
+		sequence.SetLoops (countChange);
+		sequence.AppendInterval (time/countChange);
+		sequence.AppendCallback(()=>{
 			number += count;
             content.text = FormatMoney.convert(number);
         });
-		_et.OnComplete(()=>{
+		sequence.OnComplete(()=>{
             content.text = FormatMoney.convert(value);
             number = value;
         });

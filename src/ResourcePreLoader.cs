@@ -103,9 +103,9 @@ public class ResourcePreLoader {
 
 		// require returns the ui.launch module table. Its preloadResource receives a fresh table
 		// built on each call.
-		LuaTable _table = _luaMgr.CallFunction("require", new object[]{ "ui.launch" })[0] as LuaTable;
-		LuaFunction _f1 = _table["preloadResource"] as LuaFunction;
-		_f1.Call(_pathList);
+		LuaTable launchUI = _luaMgr.CallFunction("require", new object[]{ "ui.launch" })[0] as LuaTable;
+		LuaFunction preloadResource = launchUI["preloadResource"] as LuaFunction;
+		preloadResource.Call(_pathList);
 	}
 
 }

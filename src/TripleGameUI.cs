@@ -852,8 +852,8 @@ public class TripleGameUI : MonoBehaviour {
 	/// 加入用户
 	/// </summary>
 	public void AddPVPUser(int uid, string name, string icon, int score, bool isSelf, LuaTable user) {
-		LuaTable LangUtil = _luaMgr.CallFunction("require", "util.tmpl")[0] as LuaTable;
-		string img = Convert.ToString((LangUtil["GetGuestIcon"] as LuaFunction).Call(user)[0]);
+		LuaTable tmplUtil = _luaMgr.CallFunction("require", "util.tmpl")[0] as LuaTable;
+		string img = Convert.ToString((tmplUtil["GetGuestIcon"] as LuaFunction).Call(user)[0]);
 		LuaTable PlayerUI = _luaMgr.CallFunction("require", "ui.playerInfoUi")[0] as LuaTable;
 		if (isSelf) {
 			_selfPVPName.text = name;
@@ -976,9 +976,9 @@ public class TripleGameUI : MonoBehaviour {
 			//临时解决新手引导强制设置到主城导致没有数据而崩溃的情况手
 			return;
 		}
-		LuaTable LangUtil = _luaMgr.CallFunction("require", "util.tmpl")[0] as LuaTable;
+		LuaTable tmplUtil = _luaMgr.CallFunction("require", "util.tmpl")[0] as LuaTable;
 		string name = Convert.ToString(richMan["name"]);
-		string img = Convert.ToString((LangUtil["GetGuestIcon"] as LuaFunction).Call(richMan)[0]);
+		string img = Convert.ToString((tmplUtil["GetGuestIcon"] as LuaFunction).Call(richMan)[0]);
 		LuaTable playerInfoUI = _luaMgr.CallFunction("require", "ui.playerInfoUi")[0] as LuaTable;
 		(playerInfoUI["DownloadImage"] as LuaFunction).Call(new object[] { img, "TopRight/Portrait/Image", true });
 		//CashKing

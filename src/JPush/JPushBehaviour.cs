@@ -124,8 +124,8 @@ namespace JPush
 			LuaManager lua = AppFacade.Instance.GetManager<LuaManager> ("LuaManager");
 
 			if(lua.Lua!=null){
-				LuaTable libFite = lua.CallFunction("require", "ui.settings")[0] as LuaTable;
-				var func=libFite["GetPushTags"] as LuaFunction;
+				LuaTable settings = lua.CallFunction("require", "ui.settings")[0] as LuaTable;
+				var func=settings["GetPushTags"] as LuaFunction;
 				string tag=func.Call(null)[0] as string;
 				// If Lua returns no tag string, the tags fall back to event and notice.
 				if(tag != null)

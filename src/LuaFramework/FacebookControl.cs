@@ -283,12 +283,12 @@ namespace LuaFramework {
                         var inviteDict = (System.Collections.Generic.Dictionary<string, object>)iviteList[i];
                         item["name"] = inviteDict["name"].ToString();
                         item["id"] = inviteDict["id"].ToString();
-                        var p_data = inviteDict["picture"] as System.Collections.Generic.Dictionary<string,object>;
+                        var picture = inviteDict["picture"] as System.Collections.Generic.Dictionary<string,object>;
                         string picUrl = string.Empty;
                         // A picture without "data" leaves url empty.
-                        if(p_data.ContainsKey("data")){
-                            var pdate = p_data["data"]as System.Collections.Generic.Dictionary<string,object>;
-                            picUrl = pdate["url"].ToString();
+                        if(picture.ContainsKey("data")){
+                            var pictureData = picture["data"]as System.Collections.Generic.Dictionary<string,object>;
+                            picUrl = pictureData["url"].ToString();
                         }
                         item["url"] = picUrl;
                         ct[inviteDict["id"].ToString()] = item;
@@ -341,11 +341,11 @@ namespace LuaFramework {
                         var inviteDict = (System.Collections.Generic.Dictionary<string, object>)iviteList[i];
                         item["name"] = inviteDict["name"].ToString();
 
-                        var p_data = inviteDict["picture"] as System.Collections.Generic.Dictionary<string,object>;
+                        var picture = inviteDict["picture"] as System.Collections.Generic.Dictionary<string,object>;
                         string picUrl = string.Empty;
-                        if(p_data.ContainsKey("data")){
-                            var pdate = p_data["data"]as System.Collections.Generic.Dictionary<string,object>;
-                            picUrl = pdate["url"].ToString();
+                        if(picture.ContainsKey("data")){
+                            var pictureData = picture["data"]as System.Collections.Generic.Dictionary<string,object>;
+                            picUrl = pictureData["url"].ToString();
                         }
                         item["id"] = inviteDict["id"].ToString();
                         item["url"] = picUrl;
@@ -441,11 +441,11 @@ namespace LuaFramework {
             }
             getLuaFunciton("HideLoading").Call();
             MyLogView.AddLog ("DisplayUserName" + result.ToString ());
-            var p_data = result.ResultDictionary["picture"] as System.Collections.Generic.Dictionary<string,object>;
+            var picture = result.ResultDictionary["picture"] as System.Collections.Generic.Dictionary<string,object>;
             string picUrl = string.Empty;
-            if(p_data.ContainsKey("data")){
-                var pdate = p_data["data"]as System.Collections.Generic.Dictionary<string,object>;
-                picUrl = pdate["url"].ToString();
+            if(picture.ContainsKey("data")){
+                var pictureData = picture["data"]as System.Collections.Generic.Dictionary<string,object>;
+                picUrl = pictureData["url"].ToString();
             }
             uInfo.setInfo(result.ResultDictionary["id"].ToString(),result.ResultDictionary["name"].ToString(),picUrl);
             getLuaFunciton("loginCallback").Call(new object[]{string.Empty, string.Empty, uInfo.fid,uInfo.name,uInfo.icon});

@@ -300,9 +300,9 @@ namespace LuaFramework {
             patchFile = Application.temporaryCachePath + "/" + Path.GetFileName(patchFile);
             if (File.Exists(patchFile))
                 File.Delete(patchFile);
-            FileStream pathWriter = File.Create(patchFile);
-            pathWriter.Write(www.bytes, 0, www.bytes.Length);
-            pathWriter.Close();
+            FileStream patchWriter = File.Create(patchFile);
+            patchWriter.Write(www.bytes, 0, www.bytes.Length);
+            patchWriter.Close();
 
             //extract patch file
             launcher.LogDetail("extracting patch file ...",true);

@@ -33,11 +33,11 @@ namespace ixteria
 				return;
 			}
 
-			GUIStyle bb = new GUIStyle ();
-			bb.normal.textColor = new Color (255, 0, 0);
-			bb.fontSize = 25;
+			GUIStyle style = new GUIStyle ();
+			style.normal.textColor = new Color (255, 0, 0);
+			style.fontSize = 25;
 
-			GUI.Label (new Rect (Screen.width - 100, Screen.height - 50, 100, 100), "FPS: " + m_FPS, bb);
+			GUI.Label (new Rect (Screen.width - 100, Screen.height - 50, 100, 100), "FPS: " + m_FPS, style);
 		}
 
 		public static float getFps(){
