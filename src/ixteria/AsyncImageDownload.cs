@@ -212,8 +212,8 @@ namespace ixteria {
         }
 
         /// <summary>
-        /// The existence check and the writers both use this path: ImageCache/&lt;url hash&gt; plus
-        /// ".gif" for .gif URLs, else ".png". For example, hash -12345 gives ImageCache/-12345.png.
+        /// The existence check and the writers both use this path: ImageCache/&lt;MD5 of the url in
+        /// hex&gt; plus ".gif" for .gif URLs, else ".png".
         /// </summary>
         public String getFileName(String url)
         {
