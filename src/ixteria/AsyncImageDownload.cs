@@ -252,10 +252,7 @@ namespace ixteria {
                         UniGifPlayer gifPlayer = GetUniGifPlayer(targetImage);
                         if (gifPlayer != null)
                         {
-                            // Stops this image's earlier GIF playback before this GIF starts.
-                            if (gifCoroutines.ContainsKey(gifPlayer))
-                                LuaFramework.LuaHelper.GetNetManager().StopCoroutine(gifCoroutines[gifPlayer]);
-                            gifCoroutines[gifPlayer] = LuaFramework.LuaHelper.GetNetManager().StartCoroutine(gifPlayer.SetGifBytesCoroutine(data, true));
+                            PlayGif(gifPlayer, gifPlayer.SetGifBytesCoroutine(data, true));
                         }
                     }
                     else
@@ -293,9 +290,7 @@ namespace ixteria {
                 UniGifPlayer gifPlayer = GetUniGifPlayer(targetImage);
                 if (gifPlayer != null)
                 {
-                    if (gifCoroutines.ContainsKey(gifPlayer))
-                        LuaFramework.LuaHelper.GetNetManager().StopCoroutine(gifCoroutines[gifPlayer]);
-                    gifCoroutines[gifPlayer] = LuaFramework.LuaHelper.GetNetManager().StartCoroutine(gifPlayer.SetGifFromUrlCoroutine(filePath, true));
+                    PlayGif(gifPlayer, gifPlayer.SetGifFromUrlCoroutine(filePath, true));
                 }
             }
             else
@@ -308,6 +303,14 @@ namespace ixteria {
             }
 
             targetImage.SetNativeSize();
+        }
+
+        // Stops this image's earlier GIF playback before its new GIF starts on the network manager.
+        void PlayGif(UniGifPlayer gifPlayer, IEnumerator gif)
+        {
+            if (gifCoroutines.ContainsKey(gifPlayer))
+                LuaFramework.LuaHelper.GetNetManager().StopCoroutine(gifCoroutines[gifPlayer]);
+            gifCoroutines[gifPlayer] = LuaFramework.LuaHelper.GetNetManager().StartCoroutine(gif);
         }
 
         UniGifPlayer GetUniGifPlayer(RawImage targetImage)
