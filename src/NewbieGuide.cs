@@ -305,9 +305,6 @@ public class NewbieGuide
 			stopBlock.PlayGuideEffect(startPos);
 		}
 
-		Vector3 startPoint = startBlock == null ? Vector3.zero : _logic.TripleGamePointToUIPoint(startBlock.transform.position);
-		Vector3 stopPoint = stopBlock == null ? Vector3.zero : _logic.TripleGamePointToUIPoint(stopBlock.transform.position);
-
 		_tripleUI.RefreshGuideMask(true);
 		for (int i = 0; i < _newbieConfig[_curGuide].maskList.Count; ++i)
 		{
